@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no code; it works only as a marker component.
+/// </summary>
+public class DontTouchPhysics : MonoBehaviour
+{
+}

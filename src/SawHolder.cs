@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds only empty methods.
+/// </summary>
+public class SawHolder : MonoBehaviour
+{
+	void Start () 
+	{
+    } 
+	
+	void Update () 
+	{
+    }
+}

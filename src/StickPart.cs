@@ -71,12 +71,12 @@ public class StickPart : MonoBehaviour
             // Only car and player bullet hits count as damaged parts.
             if (col.gameObject.CompareTag("CAR") || col.gameObject.CompareTag("BULLET_PLAYER"))
             {
-                PoolObjects.Spawn(blood, transform, transform.position, duration: _duration);
+                PoolObjects.Spawn(blood, transform, transform.position, time: _duration);
                 UI.ui.countDamagedPart++;
             }
             else if (col.gameObject.CompareTag("BULLET") || col.gameObject.layer == 22)
             {
-                PoolObjects.Spawn(blood, transform, transform.position, duration: _duration); 
+                PoolObjects.Spawn(blood, transform, transform.position, time: _duration); 
             }
         }
     }

@@ -14,7 +14,7 @@ public class VehiclePart : MonoBehaviour
             // previous source still exists.
             if (col.relativeVelocity.sqrMagnitude > 100 && !source && col.transform.CompareTag("CAR"))
             {
-                source = SoundsManager.CreateSound3D(transform, sounds.GetRandomItem());
+                source = SoundsManager.CreateSound3D(transform, sounds.GetRandomItem<AudioClip>());
                 source.priority = 50;
                 GameObject sparkObj = Instantiate(spark, col.contacts[0].point + new Vector2(1, 0), Quaternion.identity);
                 // Parented to the car that was hit so the spark moves with it.

@@ -1,0 +1,106 @@
+// Stands in for Unity's audio: AudioClip and AudioSource (no sound is made; only the timing of playback is kept).
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>A clip of silence; only its size and rate matter.</summary>
+    public sealed class AudioClip : Object
+    {
+        private int _samples;
+        private int _channels;
+        private int _frequency;
+
+        private AudioClip() { }
+
+        /// <summary>A clip of lengthSamples samples per channel at frequency Hz.</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            if (lengthSamples < 0) throw new ArgumentException("lengthSamples must not be negative");
+            if (channels < 1) throw new ArgumentException("channels must be at least 1");
+            if (frequency < 1) throw new ArgumentException("frequency must be at least 1");
+            var clip = new AudioClip { _samples = lengthSamples, _channels = channels, _frequency = frequency };
+            clip.name = name;
+            return clip;
+        }
+
+        public int samples => _samples;
+        public int channels => _channels;
+        public int frequency => _frequency;
+
+        /// <summary>Seconds: samples / frequency.</summary>
+        public float length => (float)_samples / _frequency;
+    }
+
+    /// <summary>
+    /// Plays a clip in the sense of timing: after Play, isPlaying holds for the clip's length in
+    /// Time.time (for ever when looping), until Stop, while the source is enabled on an active object.
+    /// </summary>
+    public class AudioSource : Behaviour
+    {
+        private AudioClip _clip;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public int priority = 128;
+        public bool playOnAwake = true;
+        public float spatialBlend;
+
+        [NonSerialized] private bool _started;
+        [NonSerialized] private float _startTime;
+
+        public AudioSource() { }
+
+        /// <summary>Assigning a different clip stops the one playing.</summary>
+        public AudioClip clip
+        {
+            get => _clip;
+            set
+            {
+                if (!ReferenceEquals(_clip, value)) _started = false;
+                _clip = value;
+            }
+        }
+
+        /// <summary>Starts the clip from the beginning (restarts it if it was playing).</summary>
+        public void Play()
+        {
+            _started = true;
+            _startTime = Time.time;
+        }
+
+        public void Stop()
+        {
+            _started = false;
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (!_started) return false;
+                if (!isActiveAndEnabled || !_clip) return false;
+                if (loop) return true;
+                if (Time.time - _startTime < _clip.length) return true;
+                _started = false;
+                return false;
+            }
+        }
+
+        /// <summary>Playback position in seconds; 0 when not playing. Setting it while playing seeks.</summary>
+        public float time
+        {
+            get
+            {
+                if (!isPlaying) return 0f;
+                float t = Time.time - _startTime;
+                float len = _clip.length;
+                return loop && len > 0f ? t % len : t;
+            }
+            set
+            {
+                if (isPlaying) _startTime = Time.time - Mathf.Max(0f, value);
+            }
+        }
+    }
+}

@@ -1,0 +1,152 @@
+// Stands in for Unity's ParticleSystem (no particles are made: only playing/stopped and the main module's settings).
+using System;
+
+namespace UnityEngine
+{
+    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
+
+    public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
+
+    /// <summary>
+    /// Playing lasts from Play until Stop; a system that does not loop stops by itself once its
+    /// duration plus the longest start lifetime has passed (Time.time). An inactive object's system is
+    /// not playing.
+    /// </summary>
+    public sealed class ParticleSystem : Component
+    {
+        private float _duration = 5f;
+        private bool _loop = true;
+        private bool _playOnAwake = true;
+        private MinMaxCurve _startLifetime = new MinMaxCurve(5f);
+        private MinMaxGradient _startColor = new MinMaxGradient(Color.white);
+
+        [NonSerialized] private bool _started;
+        [NonSerialized] private float _startTime;
+
+        private ParticleSystem() { }
+
+        public MainModule main => new MainModule(this);
+
+        /// <summary>Starts this system (and, by default, those below it); one already playing goes on.</summary>
+        public void Play(bool withChildren = true)
+        {
+            foreach (var ps in Targets(withChildren))
+            {
+                if (ps.isPlaying) continue;
+                ps._started = true;
+                ps._startTime = Time.time;
+            }
+        }
+
+        /// <summary>Stops this system (and, by default, those below it).</summary>
+        public void Stop(bool withChildren = true)
+        {
+            foreach (var ps in Targets(withChildren)) ps._started = false;
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (!_started) return false;
+                if (!gameObject.activeInHierarchy) return false;
+                if (_loop) return true;
+                if (Time.time - _startTime < _duration + _startLifetime.constantMax) return true;
+                _started = false;
+                return false;
+            }
+        }
+
+        public bool isStopped => !isPlaying;
+
+        private ParticleSystem[] Targets(bool withChildren)
+        {
+            if (!withChildren) return new[] { this };
+            var all = GetComponentsInChildren<ParticleSystem>();
+            if (Array.IndexOf(all, this) < 0)
+            {
+                var withSelf = new ParticleSystem[all.Length + 1];
+                withSelf[0] = this;
+                all.CopyTo(withSelf, 1);
+                return withSelf;
+            }
+            return all;
+        }
+
+        /// <summary>A view on its system: reading and writing go straight to the system.</summary>
+        public struct MainModule
+        {
+            private readonly ParticleSystem _system;
+
+            internal MainModule(ParticleSystem system) { _system = system; }
+
+            public float duration { get => _system._duration; set => _system._duration = Mathf.Max(0.05f, value); }
+            public bool loop { get => _system._loop; set => _system._loop = value; }
+            public bool playOnAwake { get => _system._playOnAwake; set => _system._playOnAwake = value; }
+            public MinMaxCurve startLifetime { get => _system._startLifetime; set => _system._startLifetime = value; }
+            public MinMaxGradient startColor { get => _system._startColor; set => _system._startColor = value; }
+        }
+
+        /// <summary>A value as a constant or a random pick between two constants (curves are not kept).</summary>
+        [Serializable]
+        public struct MinMaxCurve
+        {
+            private ParticleSystemCurveMode _mode;
+            private float _min;
+            private float _max;
+
+            public MinMaxCurve(float constant)
+            {
+                _mode = ParticleSystemCurveMode.Constant;
+                _min = 0f;
+                _max = constant;
+            }
+
+            public MinMaxCurve(float min, float max)
+            {
+                _mode = ParticleSystemCurveMode.TwoConstants;
+                _min = min;
+                _max = max;
+            }
+
+            public ParticleSystemCurveMode mode { get => _mode; set => _mode = value; }
+            /// <summary>The single value; it is the same value as constantMax.</summary>
+            public float constant { get => _max; set => _max = value; }
+            public float constantMin { get => _min; set => _min = value; }
+            public float constantMax { get => _max; set => _max = value; }
+
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+        }
+
+        /// <summary>A colour as one colour or a random pick between two colours (gradients are not kept).</summary>
+        [Serializable]
+        public struct MinMaxGradient
+        {
+            private ParticleSystemGradientMode _mode;
+            private Color _min;
+            private Color _max;
+
+            public MinMaxGradient(Color color)
+            {
+                _mode = ParticleSystemGradientMode.Color;
+                _min = default;
+                _max = color;
+            }
+
+            public MinMaxGradient(Color min, Color max)
+            {
+                _mode = ParticleSystemGradientMode.TwoColors;
+                _min = min;
+                _max = max;
+            }
+
+            public ParticleSystemGradientMode mode { get => _mode; set => _mode = value; }
+            /// <summary>The single colour; it is the same value as colorMax.</summary>
+            public Color color { get => _max; set => _max = value; }
+            public Color colorMin { get => _min; set => _min = value; }
+            public Color colorMax { get => _max; set => _max = value; }
+
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+        }
+    }
+}

@@ -1,0 +1,239 @@
+// Stands in for UnityEngine.Vector2, Vector3 and Vector4 (the engine's vectors), written from the documented behaviour.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Vector2
+    {
+        const float kEpsilon = 1e-5f;
+
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+        public static Vector2 zero => new Vector2(0f, 0f);
+        public static Vector2 one => new Vector2(1f, 1f);
+        public static Vector2 up => new Vector2(0f, 1f);
+        public static Vector2 down => new Vector2(0f, -1f);
+        public static Vector2 left => new Vector2(-1f, 0f);
+        public static Vector2 right => new Vector2(1f, 0f);
+
+        public float sqrMagnitude => x * x + y * y;
+        public float magnitude => (float)Math.Sqrt(x * x + y * y);
+
+        /// <summary>Unit-length copy, or zero when the vector is too short to normalise.</summary>
+        public Vector2 normalized
+        {
+            get { Vector2 v = this; v.Normalize(); return v; }
+        }
+
+        public void Normalize()
+        {
+            float m = magnitude;
+            if (m > kEpsilon) { x /= m; y /= m; }
+            else { x = 0f; y = 0f; }
+        }
+
+        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+
+        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+
+        /// <summary>Unsigned angle in degrees (0..180) between two vectors.</summary>
+        public static float Angle(Vector2 from, Vector2 to)
+        {
+            float denom = (float)Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
+            if (denom < 1e-15f) return 0f;
+            float d = Mathf.Clamp(Dot(from, to) / denom, -1f, 1f);
+            return (float)Math.Acos(d) * Mathf.Rad2Deg;
+        }
+
+        /// <summary>Angle in degrees from 'from' to 'to', positive counter-clockwise (sign of 0 counts as positive).</summary>
+        public static float SignedAngle(Vector2 from, Vector2 to)
+        {
+            return Angle(from, to) * Mathf.Sign(from.x * to.y - from.y * to.x);
+        }
+
+        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime)
+        {
+            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
+        }
+
+        /// <summary>Critically damped spring towards target (Game Programming Gems 4, 1.10); never overshoots.</summary>
+        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity,
+            float smoothTime, float maxSpeed, float deltaTime)
+        {
+            if (deltaTime <= 0f) return current;
+            smoothTime = Math.Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime;
+            float k = omega * deltaTime;
+            float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
+
+            Vector2 change = current - target;
+            Vector2 originalTarget = target;
+            float maxChange = maxSpeed * smoothTime;
+            float sq = change.sqrMagnitude;
+            if (sq > maxChange * maxChange)
+                change = change / (float)Math.Sqrt(sq) * maxChange;
+            target = current - change;
+
+            Vector2 temp = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * temp) * exp;
+            Vector2 output = target + (change + temp) * exp;
+
+            // Clamp to the target if the step went past it.
+            if (Dot(originalTarget - current, output - originalTarget) > 0f)
+            {
+                output = originalTarget;
+                currentVelocity = (output - originalTarget) / deltaTime;
+            }
+            return output;
+        }
+
+        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
+        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+
+        /// <summary>Approximate equality: squared distance below 1e-10.</summary>
+        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
+        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+
+        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+
+        public override bool Equals(object other) => other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() =>
+            string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+    }
+
+    [Serializable]
+    public struct Vector3
+    {
+        const float kEpsilon = 1e-5f;
+
+        public float x;
+        public float y;
+        public float z;
+
+        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
+
+        public static Vector3 zero => new Vector3(0f, 0f, 0f);
+        public static Vector3 one => new Vector3(1f, 1f, 1f);
+        public static Vector3 up => new Vector3(0f, 1f, 0f);
+        public static Vector3 down => new Vector3(0f, -1f, 0f);
+        public static Vector3 left => new Vector3(-1f, 0f, 0f);
+        public static Vector3 right => new Vector3(1f, 0f, 0f);
+        public static Vector3 forward => new Vector3(0f, 0f, 1f);
+        public static Vector3 back => new Vector3(0f, 0f, -1f);
+
+        public float sqrMagnitude => x * x + y * y + z * z;
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+
+        /// <summary>Unit-length copy, or zero when the vector is too short to normalise.</summary>
+        public Vector3 normalized
+        {
+            get { Vector3 v = this; v.Normalize(); return v; }
+        }
+
+        public void Normalize()
+        {
+            float m = magnitude;
+            if (m > kEpsilon) { x /= m; y /= m; z /= m; }
+            else { x = 0f; y = 0f; z = 0f; }
+        }
+
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+
+        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(
+            a.y * b.z - a.z * b.y,
+            a.z * b.x - a.x * b.z,
+            a.x * b.y - a.y * b.x);
+
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+
+        /// <summary>Unsigned angle in degrees (0..180) between two vectors.</summary>
+        public static float Angle(Vector3 from, Vector3 to)
+        {
+            float denom = (float)Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
+            if (denom < 1e-15f) return 0f;
+            float d = Mathf.Clamp(Dot(from, to) / denom, -1f, 1f);
+            return (float)Math.Acos(d) * Mathf.Rad2Deg;
+        }
+
+        /// <summary>Angle in degrees from 'from' to 'to', signed by the side of 'axis' the cross product falls on.</summary>
+        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
+        {
+            return Angle(from, to) * Mathf.Sign(Dot(axis, Cross(from, to)));
+        }
+
+        /// <summary>Removes from 'vector' its component along 'planeNormal' (which need not be unit length).</summary>
+        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
+        {
+            float sq = Dot(planeNormal, planeNormal);
+            if (sq < Mathf.Epsilon) return vector;
+            return vector - planeNormal * (Dot(vector, planeNormal) / sq);
+        }
+
+        public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+
+        /// <summary>Approximate equality: squared distance below 1e-10.</summary>
+        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
+        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+
+        public override bool Equals(object other) =>
+            other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
+        public override string ToString() =>
+            string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+    }
+
+    [Serializable]
+    public struct Vector4
+    {
+        const float kEpsilon = 1e-5f;
+
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z + w * w);
+
+        /// <summary>Unit-length copy, or zero when the vector is too short to normalise.</summary>
+        public Vector4 normalized
+        {
+            get
+            {
+                float m = magnitude;
+                return m > kEpsilon ? new Vector4(x / m, y / m, z / m, w / m) : new Vector4(0f, 0f, 0f, 0f);
+            }
+        }
+
+        public static bool operator ==(Vector4 a, Vector4 b)
+        {
+            float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z, dw = a.w - b.w;
+            return dx * dx + dy * dy + dz * dz + dw * dw < kEpsilon * kEpsilon;
+        }
+        public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
+
+        public override bool Equals(object other) =>
+            other is Vector4 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w);
+        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
+        public override string ToString() =>
+            string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w);
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Starts each test as a fresh run of the game: the engine's state ended, saved data empty in a file of
+/// the tests' own, and the game's statics back at the values they had when the program started.
+/// </summary>
+static class World
+{
+    static readonly string prefs = Path.Combine(Path.GetTempPath(), "playerprefs-tests-" + Environment.ProcessId + ".txt");
+    static Dictionary<FieldInfo, object> statics;
+
+    public static void Fresh()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
+        Host.Reset();
+        PlayerPrefs.DeleteAll();
+        if (statics == null)
+        {
+            statics = new Dictionary<FieldInfo, object>();
+            foreach (var type in typeof(Car).Assembly.GetTypes())
+            {
+                if (type.IsGenericTypeDefinition) continue;
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsLiteral && !f.IsInitOnly) statics[f] = f.GetValue(null);
+                }
+            }
+        }
+        foreach (var pair in statics) pair.Key.SetValue(null, pair.Value);
+    }
+}

@@ -32,45 +32,74 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Plays a clip in the sense of timing: after Play, isPlaying holds for the clip's length in
-    /// Time.time (for ever when looping), until Stop, while the source is enabled on an active object.
+    /// Keeps only the timing of playback: after Play, isPlaying holds for the clip's length in Time.time
+    /// (for ever when looping) until Stop, and never while the source is disabled, its object inactive or
+    /// it has no clip. The engine gives engine components no activation callback, so playOnAwake acts
+    /// when the source is first used (any member) while enabled on an active object: if it is set and a
+    /// clip is there, the clip starts then.
     /// </summary>
     public class AudioSource : Behaviour
     {
         private AudioClip _clip;
-        public float volume = 1f;
-        public float pitch = 1f;
-        public bool loop;
-        public bool mute;
-        public int priority = 128;
-        public bool playOnAwake = true;
-        public float spatialBlend;
+        private float _volume = 1f;
+        private float _pitch = 1f;
+        private bool _loop;
+        private bool _mute;
+        private int _priority = 128;
+        private bool _playOnAwake = true;
+        private float _spatialBlend;
 
+        [NonSerialized] private bool _woken;
         [NonSerialized] private bool _started;
         [NonSerialized] private float _startTime;
 
         public AudioSource() { }
 
+        private void Wake()
+        {
+            if (_woken || !isActiveAndEnabled) return;
+            _woken = true;
+            if (_playOnAwake && _clip)
+            {
+                _started = true;
+                _startTime = Time.time;
+            }
+        }
+
         /// <summary>Assigning a different clip stops the one playing.</summary>
         public AudioClip clip
         {
-            get => _clip;
+            get { Wake(); return _clip; }
             set
             {
+                Wake();
                 if (!ReferenceEquals(_clip, value)) _started = false;
                 _clip = value;
             }
         }
 
+        public float volume { get { Wake(); return _volume; } set { Wake(); _volume = Mathf.Clamp01(value); } }
+        public float pitch { get { Wake(); return _pitch; } set { Wake(); _pitch = value; } }
+        public bool loop { get { Wake(); return _loop; } set { Wake(); _loop = value; } }
+        public bool mute { get { Wake(); return _mute; } set { Wake(); _mute = value; } }
+        /// <summary>0 is the highest priority, 256 the lowest.</summary>
+        public int priority { get { Wake(); return _priority; } set { Wake(); _priority = Mathf.Clamp(value, 0, 256); } }
+        public bool playOnAwake { get { Wake(); return _playOnAwake; } set { Wake(); _playOnAwake = value; } }
+        public float spatialBlend { get { Wake(); return _spatialBlend; } set { Wake(); _spatialBlend = Mathf.Clamp01(value); } }
+
         /// <summary>Starts the clip from the beginning (restarts it if it was playing).</summary>
         public void Play()
         {
+            Wake();
+            _woken = true;
             _started = true;
             _startTime = Time.time;
         }
 
         public void Stop()
         {
+            Wake();
+            _woken = true;
             _started = false;
         }
 
@@ -78,9 +107,10 @@ namespace UnityEngine
         {
             get
             {
+                Wake();
                 if (!_started) return false;
                 if (!isActiveAndEnabled || !_clip) return false;
-                if (loop) return true;
+                if (_loop) return true;
                 if (Time.time - _startTime < _clip.length) return true;
                 _started = false;
                 return false;
@@ -95,7 +125,7 @@ namespace UnityEngine
                 if (!isPlaying) return 0f;
                 float t = Time.time - _startTime;
                 float len = _clip.length;
-                return loop && len > 0f ? t % len : t;
+                return _loop && len > 0f ? t % len : t;
             }
             set
             {

@@ -10,7 +10,9 @@ namespace UnityEngine
     /// <summary>
     /// Playing lasts from Play until Stop; a system that does not loop stops by itself once its
     /// duration plus the longest start lifetime has passed (Time.time). An inactive object's system is
-    /// not playing.
+    /// not playing. The engine gives engine components no activation callback, so main.playOnAwake acts
+    /// when the system is first used (Play, Stop, isPlaying, main) on an active object: if it is set, the
+    /// system starts then.
     /// </summary>
     public sealed class ParticleSystem : Component
     {
@@ -20,12 +22,24 @@ namespace UnityEngine
         private MinMaxCurve _startLifetime = new MinMaxCurve(5f);
         private MinMaxGradient _startColor = new MinMaxGradient(Color.white);
 
+        [NonSerialized] private bool _woken;
         [NonSerialized] private bool _started;
         [NonSerialized] private float _startTime;
 
         private ParticleSystem() { }
 
-        public MainModule main => new MainModule(this);
+        public MainModule main { get { Wake(); return new MainModule(this); } }
+
+        private void Wake()
+        {
+            if (_woken || !gameObject.activeInHierarchy) return;
+            _woken = true;
+            if (_playOnAwake)
+            {
+                _started = true;
+                _startTime = Time.time;
+            }
+        }
 
         /// <summary>Starts this system (and, by default, those below it); one already playing goes on.</summary>
         public void Play(bool withChildren = true)
@@ -33,6 +47,7 @@ namespace UnityEngine
             foreach (var ps in Targets(withChildren))
             {
                 if (ps.isPlaying) continue;
+                ps._woken = true;
                 ps._started = true;
                 ps._startTime = Time.time;
             }
@@ -41,13 +56,19 @@ namespace UnityEngine
         /// <summary>Stops this system (and, by default, those below it).</summary>
         public void Stop(bool withChildren = true)
         {
-            foreach (var ps in Targets(withChildren)) ps._started = false;
+            foreach (var ps in Targets(withChildren))
+            {
+                ps.Wake();
+                ps._woken = true;
+                ps._started = false;
+            }
         }
 
         public bool isPlaying
         {
             get
             {
+                Wake();
                 if (!_started) return false;
                 if (!gameObject.activeInHierarchy) return false;
                 if (_loop) return true;
@@ -56,8 +77,6 @@ namespace UnityEngine
                 return false;
             }
         }
-
-        public bool isStopped => !isPlaying;
 
         private ParticleSystem[] Targets(bool withChildren)
         {
@@ -80,7 +99,7 @@ namespace UnityEngine
 
             internal MainModule(ParticleSystem system) { _system = system; }
 
-            public float duration { get => _system._duration; set => _system._duration = Mathf.Max(0.05f, value); }
+            public float duration { get => _system._duration; set => _system._duration = value; }
             public bool loop { get => _system._loop; set => _system._loop = value; }
             public bool playOnAwake { get => _system._playOnAwake; set => _system._playOnAwake = value; }
             public MinMaxCurve startLifetime { get => _system._startLifetime; set => _system._startLifetime = value; }

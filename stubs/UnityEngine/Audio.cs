@@ -34,72 +34,49 @@ namespace UnityEngine
     /// <summary>
     /// Keeps only the timing of playback: after Play, isPlaying holds for the clip's length in Time.time
     /// (for ever when looping) until Stop, and never while the source is disabled, its object inactive or
-    /// it has no clip. The engine gives engine components no activation callback, so playOnAwake acts
-    /// when the source is first used (any member) while enabled on an active object: if it is set and a
-    /// clip is there, the clip starts then.
+    /// it has no clip.
     /// </summary>
     public class AudioSource : Behaviour
     {
         private AudioClip _clip;
         private float _volume = 1f;
-        private float _pitch = 1f;
-        private bool _loop;
-        private bool _mute;
         private int _priority = 128;
-        private bool _playOnAwake = true;
         private float _spatialBlend;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public bool playOnAwake = true;
 
-        [NonSerialized] private bool _woken;
         [NonSerialized] private bool _started;
         [NonSerialized] private float _startTime;
 
         public AudioSource() { }
 
-        private void Wake()
-        {
-            if (_woken || !isActiveAndEnabled) return;
-            _woken = true;
-            if (_playOnAwake && _clip)
-            {
-                _started = true;
-                _startTime = Time.time;
-            }
-        }
-
         /// <summary>Assigning a different clip stops the one playing.</summary>
         public AudioClip clip
         {
-            get { Wake(); return _clip; }
+            get { return _clip; }
             set
             {
-                Wake();
                 if (!ReferenceEquals(_clip, value)) _started = false;
                 _clip = value;
             }
         }
 
-        public float volume { get { Wake(); return _volume; } set { Wake(); _volume = Mathf.Clamp01(value); } }
-        public float pitch { get { Wake(); return _pitch; } set { Wake(); _pitch = value; } }
-        public bool loop { get { Wake(); return _loop; } set { Wake(); _loop = value; } }
-        public bool mute { get { Wake(); return _mute; } set { Wake(); _mute = value; } }
+        public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
         /// <summary>0 is the highest priority, 256 the lowest.</summary>
-        public int priority { get { Wake(); return _priority; } set { Wake(); _priority = Mathf.Clamp(value, 0, 256); } }
-        public bool playOnAwake { get { Wake(); return _playOnAwake; } set { Wake(); _playOnAwake = value; } }
-        public float spatialBlend { get { Wake(); return _spatialBlend; } set { Wake(); _spatialBlend = Mathf.Clamp01(value); } }
+        public int priority { get { return _priority; } set { _priority = Mathf.Clamp(value, 0, 256); } }
+        public float spatialBlend { get { return _spatialBlend; } set { _spatialBlend = Mathf.Clamp01(value); } }
 
         /// <summary>Starts the clip from the beginning (restarts it if it was playing).</summary>
         public void Play()
         {
-            Wake();
-            _woken = true;
             _started = true;
             _startTime = Time.time;
         }
 
         public void Stop()
         {
-            Wake();
-            _woken = true;
             _started = false;
         }
 
@@ -107,11 +84,8 @@ namespace UnityEngine
         {
             get
             {
-                Wake();
-                if (!_started) return false;
-                if (!isActiveAndEnabled || !_clip) return false;
-                if (_loop) return true;
-                if (Time.time - _startTime < _clip.length) return true;
+                if (!_started || !isActiveAndEnabled || !_clip) return false;
+                if (loop || Time.time - _startTime < _clip.length) return true;
                 _started = false;
                 return false;
             }
@@ -125,7 +99,7 @@ namespace UnityEngine
                 if (!isPlaying) return 0f;
                 float t = Time.time - _startTime;
                 float len = _clip.length;
-                return _loop && len > 0f ? t % len : t;
+                return loop && len > 0f ? t % len : t;
             }
             set
             {

@@ -18,6 +18,10 @@ namespace Example
         public static void Register()
         {
             Host.AddScene("Garage", GarageScene.Build);
+            for (int i = 1; i <= 3; i++)
+            {
+                Host.AddScene("Map_" + i, MapScene.Build);
+            }
         }
 
         /// <summary>Loads a scene as the engine does (at the end of a frame) and runs that frame.</summary>

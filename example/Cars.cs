@@ -75,6 +75,7 @@ namespace Example
             }
 
             var weapon = Part("Weapon", root.transform, new Vector3(0.5f, 1.2f));
+            weapon.tag = "Untagged";
             var range = weapon.AddComponent<BoxCollider2D>();
             range.isTrigger = true;
             range.size = new Vector2(20, 4);

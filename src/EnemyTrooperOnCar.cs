@@ -9,8 +9,9 @@ public class EnemyTrooperOnCar : Enemy
     private Player player;
     private float timerFire;
     // Start is called before the first frame update
-    void Start()
+    public override void Start()
     {
+        base.Start();
         // A random start time spreads the first shots.
         timerFire = Random.Range(0, rateOfFire);
         player = FindObjectOfType<Player>();

@@ -6,6 +6,7 @@ public class Optimizator : MonoBehaviour
 {
 	void Start () 
 	{
+		StartCoroutine(CheckActiveRigidbody());
 	}
 	
 	/// <summary>

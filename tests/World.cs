@@ -18,6 +18,7 @@ static class World
         Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
         Host.Reset();
         PlayerPrefs.DeleteAll();
+        UnityEngine.Random.InitState(1);
         if (statics == null)
         {
             statics = new Dictionary<FieldInfo, object>();
@@ -30,6 +31,10 @@ static class World
                 }
             }
         }
-        foreach (var pair in statics) pair.Key.SetValue(null, pair.Value);
+        foreach (var pair in statics)
+        {
+            pair.Key.SetValue(null, pair.Value);
+            if (pair.Value is System.Collections.IList list && !list.IsFixedSize) list.Clear();
+        }
     }
 }

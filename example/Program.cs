@@ -72,7 +72,8 @@ namespace Example
                     string phase = words[words.Length - 1] == "down" || words[words.Length - 1] == "up" ? words[words.Length - 1] : null;
                     string name = string.Join(" ", words.Skip(1).Take(words.Length - (phase == null ? 1 : 2)));
                     bool pressed = Buttons.Press(name, phase);
-                    Host.Frame();
+                    // Two frames: a scene that the click loads is loaded at the end of the first and started in the second.
+                    Host.Frame(2);
                     return pressed;
                 case "wait" when words.Length > 1 && int.TryParse(words[1], out count):
                     Host.Frame(count);

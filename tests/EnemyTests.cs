@@ -251,4 +251,58 @@ public class EnemyTests
         Assert.Equal(pitch.Evaluate(-1600) / 3, engine.pitch, 4);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void FlyMeatBurstsAroundTheFallingCarAimAheadScreamAndTurnOffFarAway()
+    {
+        var car = Load();
+        // the area finds the car a frame after its Start
+        Host.Frame();
+        var body = car.GetComponent<Rigidbody2D>();
+        var area = Object.FindObjectOfType<AreaSpawnFlyMeat>();
+        Host.Set(area, "timer", 0f);
+        var flies = new List<EnemyFlyMeat>();
+        var aims = new Dictionary<EnemyFlyMeat, Vector2>();
+        var bursts = new List<float>();
+        EnemyFlyMeat hit = null;
+        for (int frame = 0; frame < 360; frame++)
+        {
+            // from then on counted as 8 more alive
+            if (frame == 240) EnemyFlyMeat.countFlyMeat += 8;
+            car.transform.position = area.transform.position;
+            body.velocity = new Vector2(0, -10);
+            // thrown at where the car is a fifth of a second ahead, 50 per unit of offset
+            foreach (var f in flies.Where(f => !aims.ContainsKey(f)))
+                aims[f] = ((Vector2)car.transform.position + body.velocity / 5 - (Vector2)f.transform.position) * 50 / f.GetComponent<Rigidbody2D>().mass;
+            int alive = EnemyFlyMeat.countFlyMeat;
+            Host.Frame();
+            foreach (var f in aims.Keys.Where(f => f.gameObject.activeSelf))
+                Assert.True(Vector2.Distance(aims[f], f.GetComponent<Rigidbody2D>().velocity) < 0.1f);
+            var fresh = Object.FindObjectsOfType<EnemyFlyMeat>().Except(flies).ToArray();
+            if (fresh.Any())
+            {
+                Assert.True(alive < 8);
+                bursts.Add(Time.time);
+                Assert.All(fresh, f => Assert.InRange(Vector2.Distance(car.transform.position, f.transform.position), 21, 38));
+                flies.AddRange(fresh);
+                foreach (var f in fresh) f.chanceSlowMo = 10;
+            }
+            Assert.Equal(flies.Count(f => f.gameObject.activeSelf) + (frame < 240 ? 0 : 8), EnemyFlyMeat.countFlyMeat);
+            Assert.InRange(flies.Count(f => f.gameObject.activeSelf && Sounds(f, "Hit").Any()), 0, 5);
+            if (hit == null && aims.Keys.FirstOrDefault(f => f.gameObject.activeSelf) is EnemyFlyMeat first)
+            {
+                hit = first;
+                Assert.Single(Sounds(hit, "Hit"));
+                hit.SendMessage("OnTriggerEnter2D", Hull(car));
+                var rb = hit.GetComponent<Rigidbody2D>();
+                Assert.All(hit.colliders, c => Assert.Equal((rb.velocity, rb.angularVelocity), (c.GetComponent<Rigidbody2D>().velocity, c.GetComponent<Rigidbody2D>().angularVelocity)));
+                Assert.NotEqual(Vector2.zero, rb.velocity);
+            }
+        }
+        Assert.True(bursts.Count > 3);
+        Assert.All(bursts.Skip(1).Zip(bursts, (b, a) => b - a), d => Assert.True(d > 0.29f));
+        Assert.False(hit.GetComponent<Animator>());
+        Assert.All(flies, f => Assert.False(f.gameObject.activeSelf));
+        Assert.Empty(Host.Errors);
+    }
 }

@@ -370,4 +370,88 @@ public class ObstacleTests
         Assert.InRange(ObstaclePart.GetCountContacts(), 23, 24);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void EffectsSparkDirtSmokeClickAndListener()
+    {
+        Start();
+        int Count(Transform t, string name) => Enumerable.Range(0, t.childCount).Count(i => t.GetChild(i).name == name);
+
+        // The car lifted, its body part set down on the road and slid: a spark on touch, then every 0.5 s after its first second.
+        foreach (var j in car.GetComponents<WheelJoint2D>()) j.enabled = false;
+        Put(car.gameObject, 20, 5);
+        var hull = car.transform.Find("Body");
+        var hb = Body(hull.gameObject);
+        Put(hull.gameObject, 20, 0.2f);
+        hb.velocity = new Vector2(5, 0);
+        var sparks = new System.Collections.Generic.List<int>();
+        for (int i = 1; i <= 100; i++)
+        {
+            int n = Count(hull, "Spark(Clone)");
+            Host.Frame();
+            if (Count(hull, "Spark(Clone)") > n) sparks.Add(i);
+        }
+        Assert.Equal(new[] { 1, 61, 91 }, sparks);
+        // Each at the contact (middle of the overlap with the road top, y 0), moving with the body.
+        Assert.All(hull.GetComponentsInChildren<ParticleSystem>(), s => Assert.True(s.transform.localPosition == new Vector3(0, -0.25f)));
+        hb.velocity = new Vector2(2, 0);
+        int count = Count(hull, "Spark(Clone)");
+        Host.Frame(60);
+        Assert.Equal(count, Count(hull, "Spark(Clone)"));
+        Put(hull.gameObject, 20, 5);
+        Host.Frame(2);
+        Put(hull.gameObject, 20, 0.2f);
+        Host.Frame(2);
+        Assert.Equal(count + 1, Count(hull, "Spark(Clone)"));
+
+        // A wheel on the road: spinning faster than it rolls, then rolling, then sliding.
+        var wheel = Body(car.transform.Find("Wheel Back").gameObject);
+        hb.velocity = Vector2.zero;
+        Put(hull.gameObject, 20, 5);
+        Put(wheel.gameObject, 10, 0.4f);
+        wheel.velocity = new Vector2(5, 0);
+        wheel.angularVelocity = 3600;
+        Host.Frame(2);
+        var dirt = new[] { car.transform.Find("Dirt(Clone)"), car.transform.Find("Dirt Dust(Clone)") };
+        Assert.All(dirt, d => Assert.True(d.GetComponent<ParticleSystem>().isPlaying && d.position == new Vector3(wheel.transform.position.x, -0.05f)));
+        wheel.angularVelocity = 900;
+        Host.Frame(2);
+        Assert.All(dirt, d => Assert.False(d.GetComponent<ParticleSystem>().isPlaying));
+        wheel.angularVelocity = 0;
+        wheel.velocity = new Vector2(10, 0);
+        Host.Frame(2);
+        Assert.All(dirt, d => Assert.True(d.position == new Vector3(wheel.transform.position.x, -0.05f)));
+        Assert.Equal(2, car.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Dirt")));
+
+        // The silencer: the engine start plays flame and smoke unless the flame plays; gas-up stops the flame, blipping smokes.
+        var silencer = car.GetComponentInChildren<Silencer>();
+        var flame = silencer.transform.Find("Flame").GetComponent<ParticleSystem>();
+        var smoke = silencer.transform.Find("Smoke").GetComponent<ParticleSystem>();
+        bool[] Playing() => new[] { flame.isPlaying, smoke.isPlaying };
+        flame.Stop();
+        smoke.Stop();
+        silencer.StartEngine();
+        Assert.Equal(new[] { true, true }, Playing());
+        smoke.Stop();
+        silencer.StartEngine();
+        Assert.Equal(new[] { true, false }, Playing());
+        silencer.GasUp();
+        Assert.Equal(new[] { false, false }, Playing());
+        silencer.Blipping();
+        Assert.Equal(new[] { false, true }, Playing());
+
+        // A clickable object held and let go; the listener kept at z 0.
+        var button = Build.Obj("Clickable", null, typeof(BoxCollider2D));
+        var click = button.AddComponent<ClickScript>();
+        button.SendMessage("OnMouseDown");
+        Host.Frame();
+        Assert.True(click.clickedIs);
+        button.SendMessage("OnMouseUp");
+        Assert.False(click.clickedIs);
+        var listener = Object.FindObjectOfType<AudioListenerHelper>().transform;
+        listener.position = new Vector3(3, 4, -10);
+        Host.Frame(2);
+        Assert.Equal(new Vector3(3, 4, 0), listener.position);
+        Assert.Empty(Host.Errors);
+    }
 }

@@ -19,9 +19,6 @@ namespace Cinemachine
 
         /// <summary>The name of the camera's object.</summary>
         public string Name => name;
-
-        /// <summary>The object the camera moves with.</summary>
-        public abstract Transform Follow { get; set; }
     }
 
     /// <summary>The lens of a virtual camera.</summary>
@@ -38,8 +35,8 @@ namespace Cinemachine
         public Transform m_Follow;
         public LensSettings m_Lens = new LensSettings { OrthographicSize = 10f };
 
-        /// <summary>The same value as m_Follow.</summary>
-        public override Transform Follow
+        /// <summary>The object the camera moves with: the same value as m_Follow.</summary>
+        public Transform Follow
         {
             get => m_Follow;
             set => m_Follow = value;

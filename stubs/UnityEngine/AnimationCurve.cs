@@ -51,8 +51,6 @@ namespace UnityEngine
 
         public int length => m_Keys.Count;
 
-        public Keyframe this[int index] => m_Keys[index];
-
         /// <summary>Adds a key with flat tangents; returns its index, or -1 (adding nothing) if a key already has that time.</summary>
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
 

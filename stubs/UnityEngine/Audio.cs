@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         private int _samples;
-        private int _channels;
         private int _frequency;
 
         private AudioClip() { }
@@ -18,14 +17,10 @@ namespace UnityEngine
             if (lengthSamples < 0) throw new ArgumentException("lengthSamples must not be negative");
             if (channels < 1) throw new ArgumentException("channels must be at least 1");
             if (frequency < 1) throw new ArgumentException("frequency must be at least 1");
-            var clip = new AudioClip { _samples = lengthSamples, _channels = channels, _frequency = frequency };
+            var clip = new AudioClip { _samples = lengthSamples, _frequency = frequency };
             clip.name = name;
             return clip;
         }
-
-        public int samples => _samples;
-        public int channels => _channels;
-        public int frequency => _frequency;
 
         /// <summary>Seconds: samples / frequency.</summary>
         public float length => (float)_samples / _frequency;
@@ -33,8 +28,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Keeps only the timing of playback: after Play, isPlaying holds for the clip's length in Time.time
-    /// (for ever when looping) until Stop, and never while the source is disabled, its object inactive or
-    /// it has no clip.
+    /// (for ever when looping), and never while the source is disabled, its object inactive or it has no clip.
     /// </summary>
     public class AudioSource : Behaviour
     {
@@ -44,13 +38,9 @@ namespace UnityEngine
         private float _spatialBlend;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
 
         [NonSerialized] private bool _started;
         [NonSerialized] private float _startTime;
-
-        public AudioSource() { }
 
         /// <summary>Assigning a different clip stops the one playing.</summary>
         public AudioClip clip
@@ -75,11 +65,6 @@ namespace UnityEngine
             _startTime = Time.time;
         }
 
-        public void Stop()
-        {
-            _started = false;
-        }
-
         public bool isPlaying
         {
             get
@@ -88,22 +73,6 @@ namespace UnityEngine
                 if (loop || Time.time - _startTime < _clip.length) return true;
                 _started = false;
                 return false;
-            }
-        }
-
-        /// <summary>Playback position in seconds; 0 when not playing. Setting it while playing seeks.</summary>
-        public float time
-        {
-            get
-            {
-                if (!isPlaying) return 0f;
-                float t = Time.time - _startTime;
-                float len = _clip.length;
-                return loop && len > 0f ? t % len : t;
-            }
-            set
-            {
-                if (isPlaying) _startTime = Time.time - Mathf.Max(0f, value);
             }
         }
     }

@@ -16,8 +16,6 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         /// <summary>Approximate equality, as for a 4-vector: squared difference below 1e-10.</summary>
         public static bool operator ==(Color lhs, Color rhs)
@@ -27,13 +25,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);
 
-        /// <summary>Each channel clamped to 0..1 and scaled to 0..255.</summary>
-        public static implicit operator Color32(Color c) => new Color32(
-            ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 
         public override bool Equals(object other) =>
             other is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);

@@ -201,11 +201,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal static bool Send(MonoBehaviour mb, string name, object arg)
-        {
-            return Call(mb, name, arg);
-        }
-
         internal static void Report(Exception e)
         {
             Host.Errors.Add(e);
@@ -409,7 +404,6 @@ namespace UnityEngine
         {
             float frame = 1f / 60f;
             Time.frameCount++;
-            Time.unscaledTime += frame;
             Time.time += frame * Time.timeScale;
             RunStarts();
             accumulator += frame * Time.timeScale;

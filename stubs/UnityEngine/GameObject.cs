@@ -236,7 +236,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb && !mb.destroyed)
                 {
-                    received |= Engine.Send(mb, methodName, value);
+                    received |= Engine.Call(mb, methodName, value);
                 }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)

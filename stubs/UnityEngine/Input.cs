@@ -26,11 +26,6 @@ namespace UnityEngine
             return held.Contains(key) && !previous.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return !held.Contains(key) && previous.Contains(key);
-        }
-
         internal static void EndFrame()
         {
             previous.Clear();

@@ -11,11 +11,6 @@ namespace UnityEngine
             Console.Error.WriteLine(message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.Error.WriteLine("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);
@@ -62,8 +57,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class SpaceAttribute : Attribute
     {
-        public SpaceAttribute() { }
-
         public SpaceAttribute(float height) { }
     }
 

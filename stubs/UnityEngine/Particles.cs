@@ -3,16 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
-
-    public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
-
     /// <summary>
     /// Playing lasts from Play until Stop; a system that does not loop stops by itself once its
     /// duration plus the longest start lifetime has passed (Time.time). An inactive object's system is
-    /// not playing. The engine gives engine components no activation callback, so main.playOnAwake acts
-    /// when the system is first used (Play, Stop, isPlaying, main) on an active object: if it is set, the
-    /// system starts then.
+    /// not playing. Play on awake acts when the system is first used (Play, Stop, isPlaying, main) on an
+    /// active object, as engine components get no activation callback.
     /// </summary>
     public sealed class ParticleSystem : Component
     {
@@ -100,39 +95,22 @@ namespace UnityEngine
             internal MainModule(ParticleSystem system) { _system = system; }
 
             public float duration { get => _system._duration; set => _system._duration = value; }
-            public bool loop { get => _system._loop; set => _system._loop = value; }
-            public bool playOnAwake { get => _system._playOnAwake; set => _system._playOnAwake = value; }
             public MinMaxCurve startLifetime { get => _system._startLifetime; set => _system._startLifetime = value; }
             public MinMaxGradient startColor { get => _system._startColor; set => _system._startColor = value; }
         }
 
-        /// <summary>A value as a constant or a random pick between two constants (curves are not kept).</summary>
+        /// <summary>A value as a constant (curves are not kept).</summary>
         [Serializable]
         public struct MinMaxCurve
         {
-            private ParticleSystemCurveMode _mode;
-            private float _min;
             private float _max;
 
             public MinMaxCurve(float constant)
             {
-                _mode = ParticleSystemCurveMode.Constant;
-                _min = 0f;
                 _max = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                _mode = ParticleSystemCurveMode.TwoConstants;
-                _min = min;
-                _max = max;
-            }
-
-            public ParticleSystemCurveMode mode { get => _mode; set => _mode = value; }
-            /// <summary>The single value; it is the same value as constantMax.</summary>
-            public float constant { get => _max; set => _max = value; }
-            public float constantMin { get => _min; set => _min = value; }
-            public float constantMax { get => _max; set => _max = value; }
+            public float constantMax { get => _max; }
 
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
@@ -141,31 +119,23 @@ namespace UnityEngine
         [Serializable]
         public struct MinMaxGradient
         {
-            private ParticleSystemGradientMode _mode;
             private Color _min;
             private Color _max;
 
             public MinMaxGradient(Color color)
             {
-                _mode = ParticleSystemGradientMode.Color;
                 _min = default;
                 _max = color;
             }
 
             public MinMaxGradient(Color min, Color max)
             {
-                _mode = ParticleSystemGradientMode.TwoColors;
                 _min = min;
                 _max = max;
             }
 
-            public ParticleSystemGradientMode mode { get => _mode; set => _mode = value; }
-            /// <summary>The single colour; it is the same value as colorMax.</summary>
-            public Color color { get => _max; set => _max = value; }
             public Color colorMin { get => _min; set => _min = value; }
             public Color colorMax { get => _max; set => _max = value; }
-
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
     }
 }

@@ -16,47 +16,26 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    /// <summary>One raycast result; converts to false when nothing was hit.</summary>
+    /// <summary>One raycast result.</summary>
     public struct RaycastHit2D
     {
-        Vector2 m_Centroid;
-        Vector2 m_Point;
-        Vector2 m_Normal;
         float m_Distance;
-        float m_Fraction;
         Collider2D m_Collider;
 
-        internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance, float fraction)
+        internal RaycastHit2D(Collider2D collider, float distance)
         {
             m_Collider = collider;
-            m_Point = point;
-            m_Centroid = point;
-            m_Normal = normal;
             m_Distance = distance;
-            m_Fraction = fraction;
         }
 
-        public Vector2 centroid { get { return m_Centroid; } set { m_Centroid = value; } }
-        public Vector2 point { get { return m_Point; } set { m_Point = value; } }
-        public Vector2 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
-        /// <summary>distance over the ray's length (0 for a ray of infinite length).</summary>
-        public float fraction { get { return m_Fraction; } set { m_Fraction = value; } }
-        public Collider2D collider { get { return m_Collider; } }
-        public Rigidbody2D rigidbody { get { return m_Collider ? m_Collider.attachedRigidbody : null; } }
+        public float distance { get { return m_Distance; } }
         public Transform transform { get { return m_Collider ? m_Collider.transform : null; } }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit.m_Collider;
-        }
     }
 
     public static class Physics2D
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         const float Deg2Rad = (float)(Math.PI / 180.0);
 
@@ -350,11 +329,11 @@ namespace UnityEngine
                 var rel = Difference(Velocity(c.bodyB), Velocity(c.bodyA));
                 if (Receives(c.goA))
                 {
-                    Send(c.goA, "OnCollisionExit2D", new Collision2D(c.b, c.a, c.bodyB, c.bodyA, c.goB, rel, null));
+                    Send(c.goA, "OnCollisionExit2D", new Collision2D(c.goB, rel, null));
                 }
                 if (Receives(c.goB))
                 {
-                    Send(c.goB, "OnCollisionExit2D", new Collision2D(c.a, c.b, c.bodyA, c.bodyB, c.goA, Negate(rel), null));
+                    Send(c.goB, "OnCollisionExit2D", new Collision2D(c.goA, Negate(rel), null));
                 }
             }
         }
@@ -380,30 +359,16 @@ namespace UnityEngine
             float minX = Math.Max(boxA.minX, boxB.minX), maxX = Math.Min(boxA.maxX, boxB.maxX);
             float minY = Math.Max(boxA.minY, boxB.minY), maxY = Math.Min(boxA.maxY, boxB.maxY);
             var point = new Vector2((minX + maxX) * 0.5f, (minY + maxY) * 0.5f);
-            float depthX = Math.Max(0f, maxX - minX), depthY = Math.Max(0f, maxY - minY);
-            // Normal for A: along the axis of least overlap, from B toward A.
-            Vector2 normalA;
-            float depth;
-            if (depthX < depthY)
-            {
-                normalA = new Vector2(boxA.CenterX >= boxB.CenterX ? 1f : -1f, 0f);
-                depth = depthX;
-            }
-            else
-            {
-                normalA = new Vector2(0f, boxA.CenterY >= boxB.CenterY ? 1f : -1f);
-                depth = depthY;
-            }
             var rel = Difference(Velocity(c.bodyB), Velocity(c.bodyA));
             if (Receives(c.goA))
             {
-                var contact = new ContactPoint2D(point, normalA, rel, -depth, c.b, c.a, c.bodyB, c.bodyA);
-                Send(c.goA, name, new Collision2D(c.b, c.a, c.bodyB, c.bodyA, c.goB, rel, new[] { contact }));
+                var contact = new ContactPoint2D(point, rel);
+                Send(c.goA, name, new Collision2D(c.goB, rel, new[] { contact }));
             }
             if (Receives(c.goB))
             {
-                var contact = new ContactPoint2D(point, Negate(normalA), Negate(rel), -depth, c.a, c.b, c.bodyA, c.bodyB);
-                Send(c.goB, name, new Collision2D(c.a, c.b, c.bodyA, c.bodyB, c.goA, Negate(rel), new[] { contact }));
+                var contact = new ContactPoint2D(point, Negate(rel));
+                Send(c.goB, name, new Collision2D(c.goA, Negate(rel), new[] { contact }));
             }
         }
 
@@ -496,25 +461,12 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    Vector2 normal;
-                    float hitAt;
-                    if (enter <= 0f)
-                    {
-                        hitAt = 0f;
-                        normal = new Vector2(0f - dx, 0f - dy);
-                    }
-                    else
-                    {
-                        hitAt = enter;
-                        normal = enterX >= enterY ? new Vector2(dx > 0f ? -1f : 1f, 0f) : new Vector2(0f, dy > 0f ? -1f : 1f);
-                    }
+                    float hitAt = enter <= 0f ? 0f : enter;
                     if (hitAt > distance)
                     {
                         continue;
                     }
-                    var point = new Vector2(origin.x + dx * hitAt, origin.y + dy * hitAt);
-                    float fraction = float.IsInfinity(distance) || distance == 0f ? 0f : hitAt / distance;
-                    found.Add(new RaycastHit2D(e.collider, point, normal, hitAt, fraction));
+                    found.Add(new RaycastHit2D(e.collider, hitAt));
                 }
             }
             // Stable: equal distances keep the order the colliders were found in.

@@ -51,16 +51,7 @@ namespace UnityEngine
             set { m_Drag = Math.Max(0f, value); }
         }
 
-        public float angularDrag
-        {
-            get { return m_AngularDrag; }
-            set { m_AngularDrag = Math.Max(0f, value); }
-        }
-
-        /// <summary>
-        /// A body that is not simulated does not move, takes no forces, and its colliders are out of
-        /// contacts and queries.
-        /// </summary>
+        /// <summary>Not simulated: no moves, no forces, its colliders out of contacts and queries.</summary>
         public bool simulated
         {
             get { return m_Simulated; }
@@ -87,10 +78,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>
-        /// Plainly, the mass stands for the rotational inertia and the result is in degrees per
-        /// second: Force adds torque / mass * dt in the next step, Impulse adds torque / mass at once.
-        /// </summary>
+        /// <summary>The mass stands for the rotational inertia; the result is in degrees per second.</summary>
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
         {
             if (!m_Simulated)

@@ -20,9 +20,6 @@ namespace UnityEngine
             this.maxY = maxY;
         }
 
-        public float CenterX { get { return (minX + maxX) * 0.5f; } }
-        public float CenterY { get { return (minY + maxY) * 0.5f; } }
-
         /// <summary>Touching edges count as overlapping.</summary>
         public bool Overlaps(Aabb2D o)
         {
@@ -54,12 +51,6 @@ namespace UnityEngine
         {
             get { return m_Density; }
             set { m_Density = value; }
-        }
-
-        /// <summary>The Rigidbody2D on this object or its nearest parent, or null.</summary>
-        public Rigidbody2D attachedRigidbody
-        {
-            get { return GetComponentInParent<Rigidbody2D>(); }
         }
 
         /// <summary>Computes the world bounds of the shape.</summary>
@@ -132,78 +123,37 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         Vector2 m_Point;
-        Vector2 m_Normal;
         Vector2 m_RelativeVelocity;
-        float m_Separation;
-        Collider2D m_Collider;
-        Collider2D m_OtherCollider;
-        Rigidbody2D m_Rigidbody;
-        Rigidbody2D m_OtherRigidbody;
 
-        internal ContactPoint2D(Vector2 point, Vector2 normal, Vector2 relativeVelocity, float separation,
-            Collider2D collider, Collider2D otherCollider, Rigidbody2D rigidbody, Rigidbody2D otherRigidbody)
+        internal ContactPoint2D(Vector2 point, Vector2 relativeVelocity)
         {
             m_Point = point;
-            m_Normal = normal;
             m_RelativeVelocity = relativeVelocity;
-            m_Separation = separation;
-            m_Collider = collider;
-            m_OtherCollider = otherCollider;
-            m_Rigidbody = rigidbody;
-            m_OtherRigidbody = otherRigidbody;
         }
 
         /// <summary>World point of contact: the middle of the overlap of the two bounds.</summary>
         public Vector2 point { get { return m_Point; } }
-        /// <summary>Unit normal along the axis of least overlap, pointing from the incoming collider toward this one.</summary>
-        public Vector2 normal { get { return m_Normal; } }
         /// <summary>Same as the collision's relativeVelocity (no spin at the point is added).</summary>
         public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
-        /// <summary>Negative: the overlap depth along the normal.</summary>
-        public float separation { get { return m_Separation; } }
-        /// <summary>The incoming collider.</summary>
-        public Collider2D collider { get { return m_Collider; } }
-        /// <summary>The receiving object's own collider.</summary>
-        public Collider2D otherCollider { get { return m_OtherCollider; } }
-        public Rigidbody2D rigidbody { get { return m_Rigidbody; } }
-        public Rigidbody2D otherRigidbody { get { return m_OtherRigidbody; } }
     }
 
     /// <summary>
-    /// What OnCollisionEnter2D/Stay2D/Exit2D get: the incoming object (gameObject, transform,
-    /// collider, rigidbody), the receiver's own collider and body (otherCollider, otherRigidbody),
-    /// and the contacts (one on enter and stay, none on exit, as Unity gives none on exit).
+    /// What OnCollisionEnter2D/Stay2D/Exit2D get: the incoming object (gameObject, transform) and the
+    /// contacts (one on enter and stay, none on exit, as Unity gives none on exit).
     /// </summary>
     public class Collision2D
     {
-        readonly Collider2D m_Collider;
-        readonly Collider2D m_OtherCollider;
-        readonly Rigidbody2D m_Rigidbody;
-        readonly Rigidbody2D m_OtherRigidbody;
         readonly GameObject m_GameObject;
         readonly Vector2 m_RelativeVelocity;
         readonly ContactPoint2D[] m_Contacts;
 
-        internal Collision2D(Collider2D collider, Collider2D otherCollider, Rigidbody2D rigidbody,
-            Rigidbody2D otherRigidbody, GameObject gameObject, Vector2 relativeVelocity, ContactPoint2D[] contacts)
+        internal Collision2D(GameObject gameObject, Vector2 relativeVelocity, ContactPoint2D[] contacts)
         {
-            m_Collider = collider;
-            m_OtherCollider = otherCollider;
-            m_Rigidbody = rigidbody;
-            m_OtherRigidbody = otherRigidbody;
             m_GameObject = gameObject;
             m_RelativeVelocity = relativeVelocity;
             m_Contacts = contacts ?? new ContactPoint2D[0];
         }
 
-        /// <summary>The incoming collider.</summary>
-        public Collider2D collider { get { return m_Collider; } }
-        /// <summary>The receiving object's own collider.</summary>
-        public Collider2D otherCollider { get { return m_OtherCollider; } }
-        /// <summary>The incoming collider's body, or null.</summary>
-        public Rigidbody2D rigidbody { get { return m_Rigidbody; } }
-        /// <summary>The receiving collider's body, or null.</summary>
-        public Rigidbody2D otherRigidbody { get { return m_OtherRigidbody; } }
         /// <summary>The incoming collider's GameObject.</summary>
         public GameObject gameObject { get { return m_GameObject; } }
         /// <summary>The incoming collider's Transform.</summary>
@@ -227,13 +177,6 @@ namespace UnityEngine
                 throw new ArgumentOutOfRangeException(nameof(index), "Collision2D.GetContact: index " + index + " is out of range (contactCount " + m_Contacts.Length + ").");
             }
             return m_Contacts[index];
-        }
-
-        public int GetContacts(ContactPoint2D[] contacts)
-        {
-            int n = Math.Min(contacts.Length, m_Contacts.Length);
-            Array.Copy(m_Contacts, contacts, n);
-            return n;
         }
     }
 }

@@ -19,15 +19,12 @@ namespace UnityEngine
         public bool Equals(PropertyName other) => string.Equals(text ?? string.Empty, other.text ?? string.Empty, StringComparison.Ordinal);
         public override bool Equals(object obj) => obj is PropertyName other && Equals(other);
         public override int GetHashCode() => (text ?? string.Empty).GetHashCode();
-        public static bool operator ==(PropertyName a, PropertyName b) => a.Equals(b);
-        public static bool operator !=(PropertyName a, PropertyName b) => !a.Equals(b);
         public override string ToString() => text ?? string.Empty;
     }
 
     /// <summary>A table that resolves exposed references by name (a PlayableDirector is one).</summary>
     public interface IExposedPropertyTable
     {
-        void SetReferenceValue(PropertyName id, Object value);
         Object GetReferenceValue(PropertyName id, out bool idValid);
     }
 
@@ -86,7 +83,6 @@ namespace UnityEngine.Playables
             => new Playable(new PlayableNode { type = type, behaviour = behaviour, inputCount = Math.Max(0, inputCount) });
 
         public int GetInputCount() => PlayableNode.Get(node).inputCount;
-        public void SetInputCount(int value) => PlayableNode.Get(node).inputCount = Math.Max(0, value);
         /// <summary>The behaviour type of a ScriptPlayable, typeof(Playable) for a plain one.</summary>
         public Type GetPlayableType() => PlayableNode.Get(node).type;
     }
@@ -102,7 +98,6 @@ namespace UnityEngine.Playables
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0)
             => new ScriptPlayable<T>(Playable.Create(typeof(T), new T(), inputCount).node);
 
-        public int GetInputCount() => PlayableNode.Get(node).inputCount;
         public void SetInputCount(int value) => PlayableNode.Get(node).inputCount = Math.Max(0, value);
 
         public static implicit operator Playable(ScriptPlayable<T> playable) => new Playable(playable.node);
@@ -131,14 +126,10 @@ namespace UnityEngine.Playables
         public IExposedPropertyTable GetResolver() => data?.resolver;
     }
 
-    /// <summary>
-    /// The component that holds a timeline (playableAsset) and the scene objects its exposed references name.
-    /// </summary>
+    /// <summary>The component that holds the scene objects a timeline's exposed references name.</summary>
     public class PlayableDirector : Behaviour, IExposedPropertyTable
     {
         private readonly Dictionary<PropertyName, Object> references = new Dictionary<PropertyName, Object>();
-
-        public PlayableAsset playableAsset { get; set; }
 
         public void SetReferenceValue(PropertyName id, Object value) => references[id] = value;
 

@@ -39,7 +39,7 @@ namespace UnityEngine
                             var key = Uri.UnescapeDataString(parts[0]);
                             var text = Uri.UnescapeDataString(parts[2]);
                             values[key] = parts[1] == "i" ? int.Parse(text, CultureInfo.InvariantCulture)
-                                : parts[1] == "f" ? float.Parse(text, CultureInfo.InvariantCulture) : (object)text;
+                                : (object)text;
                         }
                     }
                 }
@@ -57,11 +57,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
@@ -72,19 +67,9 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = value;
-        }
-
         public static void SetString(string key, string value)
         {
             Values[key] = value;
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
         }
 
         public static void DeleteAll()
@@ -98,7 +83,7 @@ namespace UnityEngine
             var lines = new List<string>();
             foreach (var pair in Values)
             {
-                string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
+                string type = pair.Value is int ? "i" : "s";
                 string text = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
                 lines.Add(Uri.EscapeDataString(pair.Key) + "\t" + type + "\t" + Uri.EscapeDataString(text));
             }

@@ -115,13 +115,6 @@ namespace UnityEngine
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
-        /// <summary>Angle in degrees (0..180) of the rotation that takes a to b.</summary>
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 1f - kEpsilon ? 0f : (float)(2.0 * Math.Acos(d) * 180.0 / Math.PI);
-        }
-
         /// <summary>Spherical interpolation along the shorter arc; t is clamped to 0..1.</summary>
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
@@ -144,8 +137,6 @@ namespace UnityEngine
                 (float)(wa * a.x + wb * b.x), (float)(wa * a.y + wb * b.y),
                 (float)(wa * a.z + wb * b.z), (float)(wa * a.w + wb * b.w)).normalized;
         }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         /// <summary>
         /// Rotation whose local +z points along 'forward' and whose local +y is as close to 'upwards'

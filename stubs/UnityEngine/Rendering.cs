@@ -7,8 +7,6 @@ namespace UnityEngine
     /// <summary>A blank sprite: only a name.</summary>
     public sealed class Sprite : Object
     {
-        public Sprite() : this("Sprite") { }
-
         public Sprite(string name) { this.name = name; }
     }
 
@@ -26,16 +24,12 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-
-        public SpriteRenderer() { }
     }
 
     public class TrailRenderer : Renderer
     {
         /// <summary>How long, in seconds, a point of the trail lasts.</summary>
         public float time = 5f;
-
-        public TrailRenderer() { }
     }
 
     /// <summary>
@@ -46,8 +40,6 @@ namespace UnityEngine
     {
         [NonSerialized] private List<string> _played;
         [NonSerialized] private List<string> _triggers;
-
-        public Animator() { }
 
         private List<string> PlayedList => _played ??= new List<string>();
         private List<string> TriggerList => _triggers ??= new List<string>();
@@ -74,11 +66,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
-        public float orthographicSize = 5f;
-
-        public Camera() { }
-
         /// <summary>The first enabled Camera on an active object tagged "MainCamera", or null.</summary>
         public static Camera main
         {
@@ -101,8 +88,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta;
         public Vector2 anchoredPosition;
-
-        public RectTransform() { }
 
         public Rect rect => new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
     }

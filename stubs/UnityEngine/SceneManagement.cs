@@ -11,11 +11,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings
-        {
-            get { return Engine.scenes.Count; }
-        }
-
         public static Scene GetActiveScene()
         {
             int index = Engine.activeScene;

@@ -7,7 +7,6 @@ namespace UnityEngine
         internal static bool inFixedStep;
 
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -17,15 +16,9 @@ namespace UnityEngine
             get { return inFixedStep ? fixedDeltaTime : Frame * timeScale; }
         }
 
-        public static float unscaledDeltaTime
-        {
-            get { return Frame; }
-        }
-
         internal static void Reset()
         {
             time = 0;
-            unscaledTime = 0;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;

@@ -54,31 +54,27 @@ namespace UnityEngine.Timeline
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class TrackClipTypeAttribute : Attribute
     {
-        public readonly Type inspectedType;
-        public TrackClipTypeAttribute(Type clipClass) { inspectedType = clipClass; }
+        public TrackClipTypeAttribute(Type clipClass) { }
     }
 
     /// <summary>The kind of media a track plays.</summary>
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackMediaType : Attribute
     {
-        public readonly TimelineAsset.MediaType m_MediaType;
-        public TrackMediaType(TimelineAsset.MediaType mt) { m_MediaType = mt; }
+        public TrackMediaType(TimelineAsset.MediaType mt) { }
     }
 
     /// <summary>The type of object a track binds to.</summary>
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackBindingTypeAttribute : Attribute
     {
-        public readonly Type type;
-        public TrackBindingTypeAttribute(Type type) { this.type = type; }
+        public TrackBindingTypeAttribute(Type type) { }
     }
 
     /// <summary>The colour the editor draws a track in.</summary>
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackColorAttribute : Attribute
     {
-        public readonly float r, g, b;
-        public TrackColorAttribute(float r, float g, float b) { this.r = r; this.g = g; this.b = b; }
+        public TrackColorAttribute(float r, float g, float b) { }
     }
 }

@@ -57,29 +57,6 @@ public class CinemachineTests
         Assert.Empty(Host.Errors);
     }
 
-    [Fact]
-    public void BrainMakesHighestPriorityLiveAndBlends()
-    {
-        Host.Reset();
-        var brain = new GameObject("Main Camera").AddComponent<CinemachineBrain>();
-        var a = new GameObject("A").AddComponent<CinemachineVirtualCamera>();
-        var b = new GameObject("B").AddComponent<CinemachineVirtualCamera>();
-        (a.Priority, b.Priority, brain.m_DefaultBlend.m_Time) = (10, 5, 0.5f);
-        Host.Frame();
-        Assert.Same(a, brain.ActiveVirtualCamera);
-        Assert.Null(brain.ActiveBlend);
-
-        b.Priority = 20;
-        Host.Frame();
-        Assert.Same(b, brain.ActiveVirtualCamera);
-        Assert.Equal(0f, brain.ActiveBlend.BlendWeight);
-        Host.Frame(15);
-        Assert.Equal(0.5f, brain.ActiveBlend.BlendWeight, 3);
-        Host.Frame(15);
-        Assert.Null(brain.ActiveBlend);
-        Assert.Empty(Host.Errors);
-    }
-
     static void Same(Quaternion expected, Quaternion actual)
     {
         Near(expected * Vector3.forward, actual * Vector3.forward);

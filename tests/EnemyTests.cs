@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -139,8 +138,6 @@ public class EnemyTests
     public void EnemyBulletsSparkAndStopOnHitsAndArmorFallsOffWhenWornOut()
     {
         var car = Load(() => PlayerPrefs.SetInt("Car_1armor", 1));
-        // World.Fresh keeps the game's static list of hit sounds, which keeps the sounds of bullets that ended with a scene.
-        ((List<AudioSource>)typeof(Bullet).GetField("sounds", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         One<EnemyVehicle>().maxSpeed = 0;
         var trooper = One<EnemyTrooper>();
         Host.Set(trooper, "rateOfFire", 0.1f);

@@ -162,6 +162,7 @@ namespace Example
             foreach (var (limb, y) in new[] { ("Hip", 0f), ("Torso", 0.5f), ("Head", 1f), ("Leg", -0.6f) })
             {
                 var part = Obj(limb, root.transform, new Vector3(0, y), typeof(SpriteRenderer));
+                part.tag = "MEAT";
                 var box = part.AddComponent<BoxCollider2D>();
                 box.size = new Vector2(0.3f, 0.5f);
                 colliders.Add(box);

@@ -42,6 +42,7 @@ public class EnemyTests
         Assert.Single(Sounds(enemy, "Hit"));
         Assert.Equal(1 / 8f, Time.timeScale);
 
+        enemy.chanceSlowMo = 10;
         enemy.SendMessage("OnTriggerEnter2D", Hull(car));
         Host.Frame();
         Assert.Equal(1, UI.ui.countShotDown);
@@ -143,12 +144,16 @@ public class EnemyTests
         Host.Set(trooper, "rateOfFire", 0.1f);
         var armor = car.armors[0];
         Host.Set(armor.GetComponent<Armor>(), "endurance", 1);
-        Host.Frame(30);
-        var bullets = Object.FindObjectsOfType<Bullet>().Where(b => b.gun == trooper.transform.Find("Gun") && b.GetComponent<Collider2D>().enabled).Take(3).ToArray();
+        Host.Frame(40);
+        var bullets = Object.FindObjectsOfType<Bullet>().Where(b => b.gun == trooper.transform.Find("Gun") && b.GetComponent<Collider2D>().enabled).Take(4).ToArray();
         Host.Set(trooper, "rateOfFire", 100f);
+        var enemy = One<Enemy>();
+        enemy.chanceSlowMo = 10;
+        enemy.SendMessage("OnTriggerEnter2D", Hull(car));
+        var hip = enemy.hip;
         car.transform.position = new Vector3(95, 1);
-        var aims = new[] { (new Vector3(96.5f, 1.9f), new Vector2(-40, 0)), (new Vector3(90, 0.3f), new Vector2(0, -40)), (new Vector3(60, 20), Vector2.zero) };
-        for (int i = 0; i < 3; i++)
+        var aims = new[] { (new Vector3(96.5f, 1.9f), new Vector2(-40, 0)), (new Vector3(90, 0.3f), new Vector2(0, -40)), (new Vector3(60, 20), Vector2.zero), (hip.position + new Vector3(0.4f, 0), new Vector2(-10, 0)) };
+        for (int i = 0; i < 4; i++)
         {
             bullets[i].transform.position = aims[i].Item1;
             bullets[i].GetComponent<Rigidbody2D>().velocity = aims[i].Item2;
@@ -156,6 +161,8 @@ public class EnemyTests
         Host.Frame(6);
         Assert.Single(armor.GetComponentsInChildren<ParticleSystem>().Where(p => p.name == "Spark Metal(Clone)"));
         Assert.Single(Sounds(bullets[0], "Metal Kick"));
+        Assert.Single(hip.GetComponentsInChildren<ParticleSystem>().Where(p => p.name == "Spark Metal(Clone)"));
+        Assert.Empty(Sounds(bullets[3], "Metal Kick"));
         Assert.Single(Object.FindObjectsOfType<ParticleSystem>().Where(p => p.name == "Spark Ground(Clone)" && p.transform.parent == null && Mathf.Abs(p.transform.position.y) < 0.5f));
         Assert.All(bullets.Take(2), b => Assert.False(b.GetComponent<Rigidbody2D>().simulated || b.GetComponent<SpriteRenderer>().enabled || b.GetComponent<Collider2D>().enabled));
         Assert.True(bullets[2].GetComponent<Collider2D>().enabled);

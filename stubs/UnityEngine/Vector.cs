@@ -39,39 +39,12 @@ namespace UnityEngine
             return Angle(from, to) * Mathf.Sign(from.x * to.y - from.y * to.x);
         }
 
+        /// <summary>Eases each axis towards target as Mathf.SmoothDamp does.</summary>
         public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        /// <summary>Critically damped spring towards target (Game Programming Gems 4, 1.10); never overshoots.</summary>
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity,
-            float smoothTime, float maxSpeed, float deltaTime)
-        {
-            if (deltaTime <= 0f) return current;
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float k = omega * deltaTime;
-            float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-
-            Vector2 change = current - target;
-            Vector2 originalTarget = target;
-            float maxChange = maxSpeed * smoothTime;
-            float sq = change.sqrMagnitude;
-            if (sq > maxChange * maxChange)
-                change = change / (float)Math.Sqrt(sq) * maxChange;
-            target = current - change;
-
-            Vector2 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            Vector2 output = target + (change + temp) * exp;
-
-            // Clamp to the target if the step went past it.
-            if (Dot(originalTarget - current, output - originalTarget) > 0f)
-            {
-                output = originalTarget;
-                currentVelocity = (output - originalTarget) / deltaTime;
-            }
+            float vx = currentVelocity.x, vy = currentVelocity.y;
+            var output = new Vector2(Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime), Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime));
+            currentVelocity = new Vector2(vx, vy);
             return output;
         }
 

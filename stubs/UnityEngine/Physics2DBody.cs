@@ -24,11 +24,20 @@ namespace UnityEngine
         [NonSerialized] Vector2 m_Force;
         [NonSerialized] float m_Torque;
 
-        /// <summary>Units per second, world space.</summary>
+        /// <summary>
+        /// Units per second, world space. A body under another simulated body is carried with it through the
+        /// hierarchy, so its velocity is the carrier's plus its own.
+        /// </summary>
         public Vector2 velocity
         {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
+            get { return m_Velocity + CarrierVelocity(); }
+            set { m_Velocity = value - CarrierVelocity(); }
+        }
+
+        Vector2 CarrierVelocity()
+        {
+            var carrier = transform.parent ? transform.parent.GetComponentInParent<Rigidbody2D>() : null;
+            return carrier && carrier.m_Simulated ? carrier.velocity : new Vector2(0f, 0f);
         }
 
         /// <summary>Degrees per second about z (counter-clockwise positive).</summary>

@@ -4,6 +4,7 @@ using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -24,8 +25,6 @@ public class ContactTests
 
     static void Put(Component c, float x, float y = 1) => c.transform.position = new Vector3(x, y);
     static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-    static GameObject Ui(string path) => GameObject.Find("UI").transform.Find(path).gameObject;
-    static string Text(string path) => Ui(path).GetComponent<Text>().text;
     static CinemachineVirtualCamera Vcam(string name) => Find<CinemachineVirtualCamera>(name);
     static float Blend => Camera.main.GetComponent<CinemachineBrain>().m_DefaultBlend.m_Time;
 

@@ -6,6 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 using Object = UnityEngine.Object;
 
 /// <summary>The garage's jobs, each played through the Garage scene as the example builds it.</summary>
@@ -20,22 +21,6 @@ public class GarageTests
         Host.Frame(120);
     }
 
-    static void Key(KeyCode key, int after = 90)
-    {
-        Host.Hold(key);
-        Host.Frame();
-        Host.Release(key);
-        Host.Frame(after);
-    }
-
-    static void Click(string button, int after = 1)
-    {
-        Assert.True(Buttons.Press(button), button);
-        Host.Frame(after);
-    }
-
-    static GameObject Ui(string path) => GameObject.Find("UI").transform.Find(path).gameObject;
-    static string Text(string path) => Ui(path).GetComponent<Text>().text;
     static string Price(string part) => Text("Panel Upgrade/Btn " + part + "/txt Price");
     static Sprite Icon(string path) => Ui(path).GetComponent<Image>().sprite;
 
@@ -69,19 +54,19 @@ public class GarageTests
     {
         Start(() => { PlayerPrefs.SetString("cars", "True;True;"); PlayerPrefs.SetInt("Car_2engine", 2); });
         Assert.Equal("50", Price("Engine"));
-        Key(KeyCode.RightArrow);
+        Key(KeyCode.RightArrow, 90);
         Assert.Equal("Car_2(Clone)", Centre().name);
         Assert.Equal("150", Price("Engine"));
-        Key(KeyCode.RightArrow);
+        Key(KeyCode.RightArrow, 90);
         Assert.Equal("Textox(Clone)", Centre().name);
-        Key(KeyCode.LeftArrow);
+        Key(KeyCode.LeftArrow, 90);
         Assert.Equal("Car_2(Clone)", Centre().name);
         Assert.Empty(Host.Errors);
 
         Start();
-        Click("Btn Right", 90);
+        Click("Btn Right", after: 90);
         Assert.Equal("Car_2 Preview(Clone)", Centre().name);
-        Key(KeyCode.LeftArrow);
+        Key(KeyCode.LeftArrow, 90);
         Assert.Equal("Car_1(Clone)", Centre().name);
         Assert.Empty(Host.Errors);
     }
@@ -94,7 +79,7 @@ public class GarageTests
         Start();
         Click("Btn Engine");
         Assert.False(PlayerPrefs.HasKey("Car_1engine"));
-        Key(KeyCode.P, 1);
+        Key(KeyCode.P);
         var car = Centre().GetComponent<Car>();
         var prices = Parts.Select(p => int.Parse(Price(p))).ToArray();
         Assert.Equal(new[] { 50, 60, 88, 50, 110, 300, 100 }, prices);
@@ -143,11 +128,11 @@ public class GarageTests
     public void UpgradingTheTextCarAnswersInText()
     {
         Start();
-        Key(KeyCode.RightArrow);
-        Key(KeyCode.RightArrow);
-        Key(KeyCode.P, 1);
+        Key(KeyCode.RightArrow, 90);
+        Key(KeyCode.RightArrow, 90);
+        Key(KeyCode.P);
         var text = Centre().GetComponent<TextMeshPro>();
-        Click("Btn Engine", 15);
+        Click("Btn Engine", after: 15);
         Assert.Equal("TEXT", text.text);
         Host.Frame(5);
         Assert.StartsWith("你是认真的吗", text.text);
@@ -158,7 +143,7 @@ public class GarageTests
     public void MapPanelShowsTheMapsAndBuysTheNextOnceTheFirstIsCompleted()
     {
         Start();
-        Key(KeyCode.P, 1);
+        Key(KeyCode.P);
         Click("Btn Maps");
         Assert.Equal((true, false), (Ui("Panel Maps").activeSelf, Ui("Panel Upgrade").activeSelf));
         const string row = "Panel Maps/Vertical Group/Horizontal Group/";
@@ -207,9 +192,9 @@ public class GarageTests
         Assert.Equal(("True", false), (PlayerPrefs.GetString("sound"), cross.enabled));
         Assert.All(sources, s => Assert.True(s.enabled && s.isPlaying));
 
-        Key(KeyCode.P, 1);
+        Key(KeyCode.P);
         Assert.Equal("1800", Text("txt Coins"));
-        Key(KeyCode.C, 1);
+        Key(KeyCode.C);
         Assert.False(PlayerPrefs.HasKey("coins") || PlayerPrefs.HasKey("sound") || PlayerPrefs.HasKey("curCar"));
         Assert.Empty(Host.Errors);
     }

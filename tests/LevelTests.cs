@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -26,22 +27,6 @@ public class LevelTests
         return Object.FindObjectOfType<Car>();
     }
 
-    static void Click(string button, string phase = null)
-    {
-        Assert.True(Buttons.Press(button, phase), button);
-        Host.Frame();
-    }
-
-    static void Key(KeyCode key)
-    {
-        Host.Hold(key);
-        Host.Frame();
-        Host.Release(key);
-        Host.Frame();
-    }
-
-    static GameObject Ui(string path) => GameObject.Find("UI").transform.Find(path).gameObject;
-    static string Text(string path) => Ui(path).GetComponent<Text>().text;
     static CinemachineVirtualCamera Vcam(string name) => GameObject.Find(name).GetComponent<CinemachineVirtualCamera>();
     static float Motor(Car car) => car.GetComponents<WheelJoint2D>().Select(j => j.motor.motorSpeed).Distinct().Single();
 

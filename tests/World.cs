@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
+using Example;
+using Xunit;
 
 /// <summary>
 /// Starts each test as a fresh run of the game: the engine's state ended, saved data empty in a file of
@@ -37,4 +40,23 @@ static class World
             if (pair.Value is System.Collections.IList list && !list.IsFixedSize) list.Clear();
         }
     }
+
+    /// <summary>Holds a key for a frame, releases it and runs the frames after.</summary>
+    public static void Key(KeyCode key, int after = 1)
+    {
+        Host.Hold(key);
+        Host.Frame();
+        Host.Release(key);
+        Host.Frame(after);
+    }
+
+    /// <summary>Presses an active on-screen button (phase "down" or "up" for a held one) and runs the frames after.</summary>
+    public static void Click(string button, string phase = null, int after = 1)
+    {
+        Assert.True(Buttons.Press(button, phase), button);
+        Host.Frame(after);
+    }
+
+    public static GameObject Ui(string path) => GameObject.Find("UI").transform.Find(path).gameObject;
+    public static string Text(string path) => Ui(path).GetComponent<Text>().text;
 }

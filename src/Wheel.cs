@@ -57,10 +57,12 @@ public class Wheel : MonoBehaviour
                 {
                     dirt[0].transform.position = col.GetContact(0).point;
                     dirt[1].transform.position = col.GetContact(0).point;
+                    dirt[0].GetComponent<ParticleSystem>().Play();
+                    dirt[1].GetComponent<ParticleSystem>().Play();
                 }
                 else
                 {
-                    // Created once, on the car's parent; later contacts only move them.
+                    // Created once, on the car's parent; later contacts move them and play them again.
                     dirt[0] = Instantiate(particleDirt[0], transform.parent);
                     dirt[1] = Instantiate(particleDirt[1], transform.parent);
                     dirt[0].transform.position = col.GetContact(0).point;

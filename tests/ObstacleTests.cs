@@ -420,7 +420,7 @@ public class ObstacleTests
         wheel.angularVelocity = 0;
         wheel.velocity = new Vector2(10, 0);
         Host.Frame(2);
-        Assert.All(dirt, d => Assert.True(d.position == new Vector3(wheel.transform.position.x, -0.05f)));
+        Assert.All(dirt, d => Assert.True(d.GetComponent<ParticleSystem>().isPlaying && d.position == new Vector3(wheel.transform.position.x, -0.05f)));
         Assert.Equal(2, car.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Dirt")));
 
         // The silencer: the engine start plays flame and smoke unless the flame plays; gas-up stops the flame, blipping smokes.

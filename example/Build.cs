@@ -26,6 +26,14 @@ namespace Example
             return go;
         }
 
+        public static GameObject Trigger(string name, Transform parent, Vector3 position, Vector2 size)
+        {
+            var box = Obj(name, parent, position).AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = size;
+            return box.gameObject;
+        }
+
         /// <summary>Sets serialized fields by name, as the scene file would, and gives the component back.</summary>
         public static T Set<T>(T target, params object[] fieldsAndValues) where T : UnityEngine.Object
         {

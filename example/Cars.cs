@@ -78,8 +78,9 @@ namespace Example
             weapon.tag = "Untagged";
             var range = weapon.AddComponent<BoxCollider2D>();
             range.isTrigger = true;
-            range.size = new Vector2(20, 4);
-            range.offset = new Vector2(10, 0);
+            // The range (0.5 to 14.5 ahead) stops short of the garage's car destroyers at x = ±17.
+            range.size = new Vector2(14, 4);
+            range.offset = new Vector2(7, 0);
             var flash = Obj("Flash", weapon.transform, new Vector3(0.6f, 0), typeof(Animator));
             Set(weapon.AddComponent<WeaponGun>(), "bullet", PlayerBullet(name, prefabs), "spawnPoint", Obj("Spawn Point", weapon.transform, new Vector3(0.7f, 0)).transform,
                 "animatorFlash", flash.GetComponent<Animator>(), "shot", Clip("Shot", 0.4f), "rateOfFire", 1f);
@@ -118,12 +119,24 @@ namespace Example
                 part.AddComponent<PlayerStickPart>();
             }
 
+            // Car_2 carries a saw, turned by a wheel joint on its holder.
+            GameObject sawHolder = null;
+            if (number == 2)
+            {
+                sawHolder = Obj("Saw Holder", root.transform, new Vector3(1.5f, 0.3f), typeof(SawHolder));
+                var saw = Obj("Saw", sawHolder.transform, Vector3.zero, typeof(SpriteRenderer), typeof(Rigidbody2D));
+                saw.AddComponent<CircleCollider2D>().radius = 0.4f;
+                Set(saw.AddComponent<Saw>(), "sounds", new[] { Clip("Saw", 0.5f) });
+                saw.AddComponent<SawHandler>();
+                sawHolder.AddComponent<WheelJoint2D>().connectedBody = saw.GetComponent<Rigidbody2D>();
+            }
+
             var preview = Obj(name + " Preview", prefabs, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D));
             preview.tag = "CAR_PREVIEW";
             preview.GetComponent<BoxCollider2D>().size = new Vector2(2.4f, 1);
 
             Set(root.AddComponent<Car>(), "corpus", corpus, "stabs", stabs, "engine", engine, "fuelTank", fuelTank, "transmission", transmission,
-                "weapons", new[] { weapon }, "armors", armors, "spark", spark, "preview", preview, "maxSpeed", -5000f + 500 * number);
+                "weapons", new[] { weapon }, "armors", armors, "spark", spark, "preview", preview, "sawHolder", sawHolder, "maxSpeed", -5000f + 500 * number);
             return root;
         }
 
@@ -133,6 +146,8 @@ namespace Example
             bullet.tag = "BULLET_PLAYER";
             bullet.GetComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.1f);
             bullet.GetComponent<CircleCollider2D>().radius = 0.05f;
+            // Fast (180 units/s): it meets what it passes between steps.
+            bullet.GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Continuous;
             Particle("Trail Sparks", bullet.transform);
             bullet.AddComponent<BulletPlayer>();
             return bullet;

@@ -80,6 +80,10 @@ namespace Example
                 "iconBtnMaps", iconBtnMaps, "iconBlood", iconBlood, "soundCrossOut", soundCrossOut);
 
             Obj("Car Platform", null, typeof(Animator));
+            // Where a car comes to rest its engine starts (a preview clangs); where cars slide out they end.
+            Set(Trigger("Sound Launcher", null, new Vector3(0, 1.5f), new Vector2(1, 4)).AddComponent<SoundLauncher>(), "clang", Clip("Clang", 0.5f));
+            Trigger("Car Destroyer Left", null, new Vector3(-17, 1.5f), new Vector2(1, 4)).AddComponent<CarDestroyer>();
+            Trigger("Car Destroyer Right", null, new Vector3(17, 1.5f), new Vector2(1, 4)).AddComponent<CarDestroyer>();
             Set(Obj("Maps").AddComponent<Maps>(), "priceMaps", new[] { 0, 300, 600 });
             Sounds(prefabs);
             Obj("Language").AddComponent<Language>();

@@ -86,6 +86,11 @@ namespace Example
             Obj("SlowMoManager").AddComponent<SlowMoManager>();
             Set(Obj("PoolObjects").AddComponent<PoolObjects>(), "prefabs", new List<GameObject>(bloods) { bullet }, "initCount", 2);
             Obj("Optimizator").AddComponent<Optimizator>();
+            // The ambient loop, playing from the start as play-on-awake would; EbayjaZatichka mutes it with the sound off.
+            var ambient = Obj("Ambient", null, typeof(AudioSource), typeof(EbayjaZatichka)).GetComponent<AudioSource>();
+            ambient.clip = Clip("Ambient", 4);
+            ambient.loop = true;
+            ambient.Play();
 
             // Along the road, one of each gameplay object.
             Set(Trigger("Sound Launcher", null, new Vector3(20, 3), new Vector2(1, 6)).AddComponent<SoundLauncher>(), "clang", clip);
@@ -120,14 +125,6 @@ namespace Example
             return vcam;
         }
 
-        static GameObject Trigger(string name, Transform parent, Vector3 position, Vector2 size)
-        {
-            var box = Obj(name, parent, position).AddComponent<BoxCollider2D>();
-            box.isTrigger = true;
-            box.size = size;
-            return box.gameObject;
-        }
-
         static GameObject Blood(string name, Transform prefabs)
         {
             var blood = Cars.Particle(name, prefabs);
@@ -157,6 +154,8 @@ namespace Example
         static T Stickman<T>(string name, Transform parent, Vector3 position, GameObject[] bloods, AudioClip[] screams) where T : Enemy
         {
             var root = Trigger(name, parent, position, new Vector2(1, 2.5f));
+            // A standing enemy's root is on an enemy layer, so the car's weapon fires at it.
+            root.layer = 8;
             var colliders = new List<Collider2D>();
             var bodies = new List<Rigidbody2D>();
             foreach (var (limb, y) in new[] { ("Hip", 0f), ("Torso", 0.5f), ("Head", 1f), ("Leg", -0.6f) })

@@ -106,7 +106,7 @@ public class EnemyTests
         var car = Load(() => PlayerPrefs.SetInt("Car_1weapon", 1));
         var vehicle = One<EnemyVehicle>();
         vehicle.maxSpeed = 0;
-        // The weapon's range is tagged CAR, so it knocks the trooper on the car down; no slow motion for that.
+        // The bullets knock the trooper on the car down; no slow motion for that.
         One<EnemyTrooperOnCar>().chanceSlowMo = 10;
         car.transform.position = vehicle.transform.position - new Vector3(12, 0);
         Host.Hold(KeyCode.G);
@@ -132,6 +132,12 @@ public class EnemyTests
         Assert.All(fired, f => Assert.True(f.bullet.GetComponent<SpriteRenderer>().color.a < 1));
         Host.Frame(100);
         Assert.False(fired[1].bullet);
+
+        // A standing enemy ahead is fired at, and the bullet knocks it down.
+        var enemy = One<Enemy>();
+        car.transform.position = enemy.transform.position - new Vector3(10, 0);
+        Host.Frame(15);
+        Assert.True(enemy.shotDown);
         Assert.Empty(Host.Errors);
     }
 

@@ -33,7 +33,9 @@ public class GarageTests
         Start();
         var car = Centre();
         Assert.Equal("Car_1(Clone)", car.name);
-        Assert.True(GameObject.Find("Car_2 Preview(Clone)").transform.position.x > 16);
+        // The intro preview ended at the right side; the car, come to rest on the sound launcher, started its engine once.
+        Assert.Null(GameObject.Find("Car_2 Preview(Clone)"));
+        Assert.Single(car.GetComponentsInChildren<AudioSource>(), s => s.clip.name == "Start 1");
         Assert.All(car.GetComponentsInChildren<Rigidbody2D>(), b => Assert.True(b.simulated));
         Assert.Equal("Blood Red", Icon("Btn Blood").name);
         Assert.False(Ui("Btn Sound/Cross Out").GetComponent<Image>().enabled);
@@ -66,8 +68,11 @@ public class GarageTests
         Start();
         Click("Btn Right", after: 90);
         Assert.Equal("Car_2 Preview(Clone)", Centre().name);
+        Assert.Single(GameObject.Find("Sound Launcher").GetComponentsInChildren<AudioSource>(), s => s.clip.name == "Clang");
         Key(KeyCode.LeftArrow, 90);
         Assert.Equal("Car_1(Clone)", Centre().name);
+        // What slid out ended at the sides: one car is left.
+        Assert.Single(Object.FindObjectsOfType<Rigidbody2D>(), b => b.transform.parent == null);
         Assert.Empty(Host.Errors);
     }
 

@@ -66,6 +66,13 @@ public class LevelTests
         Assert.Equal(new[] { true, false }, car.armors.Select(a => a.activeSelf));
         Assert.False(car.weapons[0].activeSelf);
         Assert.Equal("Idle 2", car.GetComponentInChildren<CarSound>().soundSet.idleEngine.name);
+        // Car_2's saw: its handler turns it through the holder's joint; its first hit on a downed enemy's limb sounds.
+        var saw = car.transform.Find("Saw Holder/Saw");
+        var enemy = GameObject.Find("Enemy").GetComponent<Enemy>();
+        enemy.Destruction();
+        saw.position = enemy.hip.position;
+        Host.Frame(2);
+        Assert.Single(saw.GetComponentsInChildren<AudioSource>(), s => s.clip.name == "Saw");
 
         SoundsManager.enabled = false;
         Scenes.Load("Map_1");

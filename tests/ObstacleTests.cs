@@ -274,8 +274,9 @@ public class ObstacleTests
         Host.Frame(60);
         Assert.Equal(1, carSound.source.pitch);
 
-        // A muffler mutes its source while sound is off.
-        var muffled = Build.Obj("Muffled", null, typeof(AudioSource), typeof(EbayjaZatichka)).GetComponent<AudioSource>();
+        // The map's ambient loop plays, muted while sound is off.
+        var muffled = GameObject.Find("Ambient").GetComponent<AudioSource>();
+        Assert.True(muffled.isPlaying);
         SoundsManager.enabled = false;
         Host.Frame();
         Assert.Equal(0, muffled.volume);

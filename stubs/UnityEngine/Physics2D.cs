@@ -5,7 +5,8 @@
 //
 // Who takes part: an enabled collider on an active object whose body (the Rigidbody2D on its object
 // or nearest parent) is missing or simulated. Contacts pair two such colliders when their bounds
-// overlap (touching counts), at least one has a body, and they are not under the same root object.
+// overlap (touching counts), at least one has a body, and they are not under the same root object; a
+// body in Continuous mode has its colliders' bounds swept back along its last move.
 // A pair gets OnTriggerEnter2D/Stay2D/Exit2D(Collider2D) when either collider is a trigger, else
 // OnCollisionEnter2D/Stay2D/Exit2D(Collision2D), sent to both objects. A pair that stops (apart,
 // collider disabled or destroyed, object deactivated, body no longer simulated) gets its Exit
@@ -211,13 +212,20 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                var box = c.WorldBounds();
+                if (body && body.collisionDetectionMode == CollisionDetectionMode2D.Continuous)
+                {
+                    // Swept back along the body's last move, so a fast body meets what it passed.
+                    var d = body.lastMove;
+                    box = new Aabb2D(Math.Min(box.minX, box.minX - d.x), Math.Min(box.minY, box.minY - d.y), Math.Max(box.maxX, box.maxX - d.x), Math.Max(box.maxY, box.maxY - d.y));
+                }
                 list.Add(new Entry
                 {
                     collider = c,
                     gameObject = go,
                     body = body ? body : null,
                     root = c.transform.root,
-                    box = c.WorldBounds(),
+                    box = box,
                     order = list.Count,
                 });
             }

@@ -11,18 +11,27 @@ namespace UnityEngine
         Impulse = 1,
     }
 
+    /// <summary>Continuous: the body's colliders meet all they pass in a step, not only what is at the new position.</summary>
+    public enum CollisionDetectionMode2D
+    {
+        Discrete = 0,
+        Continuous = 1,
+    }
+
     public sealed class Rigidbody2D : Component
     {
         float m_Mass = 1f;
         float m_Drag = 0f;
         float m_AngularDrag = 0.05f;
         bool m_Simulated = true;
+        CollisionDetectionMode2D m_CollisionDetectionMode;
 
         // Run-time state: not copied by Instantiate, a clone starts at rest.
         [NonSerialized] Vector2 m_Velocity;
         [NonSerialized] float m_AngularVelocity;
         [NonSerialized] Vector2 m_Force;
         [NonSerialized] float m_Torque;
+        [NonSerialized] internal Vector2 lastMove;
 
         /// <summary>
         /// Units per second, world space. A body under another simulated body is carried with it through the
@@ -65,6 +74,12 @@ namespace UnityEngine
         {
             get { return m_Simulated; }
             set { m_Simulated = value; }
+        }
+
+        public CollisionDetectionMode2D collisionDetectionMode
+        {
+            get { return m_CollisionDetectionMode; }
+            set { m_CollisionDetectionMode = value; }
         }
 
         /// <summary>
@@ -129,6 +144,7 @@ namespace UnityEngine
         {
             var t = transform;
             float vx = m_Velocity.x, vy = m_Velocity.y, w = m_AngularVelocity;
+            lastMove = new Vector2(vx * dt, vy * dt);
             if (vx != 0f || vy != 0f)
             {
                 var p = t.position;

@@ -4,21 +4,12 @@ using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
+using static World;
 using Object = UnityEngine.Object;
 
 /// <summary>The enemies' and weapons' jobs, each played through the example's map scene.</summary>
 public class EnemyTests
 {
-    static Car Load(Action saved = null)
-    {
-        World.Fresh();
-        saved?.Invoke();
-        Scenes.Register();
-        Scenes.Load("Map_1");
-        Host.Frame();
-        return Object.FindObjectOfType<Car>();
-    }
-
     static T One<T>() where T : Component => Object.FindObjectsOfType<T>().Single(e => e.GetType() == typeof(T));
     static AudioSource[] Sounds(Component under, string clip) => under.GetComponentsInChildren<AudioSource>().Where(s => s.clip.name == clip).ToArray();
     static Collider2D Hull(Car car) => car.transform.Find("Body").GetComponent<Collider2D>();

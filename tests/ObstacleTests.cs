@@ -14,11 +14,7 @@ public class ObstacleTests
 
     static void Start()
     {
-        World.Fresh();
-        Scenes.Register();
-        Scenes.Load("Map_1");
-        Host.Frame();
-        car = Object.FindObjectOfType<Car>();
+        car = World.Load();
     }
 
     static void Put(GameObject go, float x, float y) => go.transform.position = new Vector3(x, y);

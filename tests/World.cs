@@ -41,6 +41,17 @@ static class World
         }
     }
 
+    /// <summary>A fresh run with the given saved data, in Map_1 after its first frame; gives its car.</summary>
+    public static Car Load(Action saved = null)
+    {
+        Fresh();
+        saved?.Invoke();
+        Scenes.Register();
+        Scenes.Load("Map_1");
+        Host.Frame();
+        return UnityEngine.Object.FindObjectOfType<Car>();
+    }
+
     /// <summary>Holds a key for a frame, releases it and runs the frames after.</summary>
     public static void Key(KeyCode key, int after = 1)
     {

@@ -74,7 +74,7 @@ namespace Example
             var iconBtnMaps = Obj("Icon Maps", ui.transform).AddComponent<Image>();
             var iconBlood = Buttons.Add("Btn Blood", ui.transform, garage.SwitchColorBlood).GetComponent<Image>();
             var soundCrossOut = Obj("Cross Out", Buttons.Add("Btn Sound", ui.transform, garage.SoundEnableSwitch).transform).AddComponent<Image>();
-            Set(garage, "cars", cars, "textox", textCar, "iconsBlood", new[] { Art("Blood Red"), Art("Blood Black") },
+            Set(garage, "cars", cars, "textox", textCar, "iconsBlood", new[] { Art("Blood Black"), Art("Blood Red") },
                 "pointSpawnCar", Obj("Point Spawn Car", null, new Vector3(0, 1.5f)).transform, "txtCoins", Text("txt Coins", ui.transform),
                 "p_Upgrade", upgrade, "p_Maps", maps, "iconUnlock", Obj("Icon Unlock", ui.transform), "btnsSwithcCar", switchButtons,
                 "iconBtnMaps", iconBtnMaps, "iconBlood", iconBlood, "soundCrossOut", soundCrossOut);

@@ -29,7 +29,8 @@ public class Armor : MonoBehaviour
     void Damage(int dmg)
     {
         endurance -= dmg;
-        if (endurance <= 0)
+        // A plate already thrown off has no parent, so later hits do not throw it again.
+        if (endurance <= 0 && transform.parent)
         {
             Destroy(fj2d);
             transform.parent = null;

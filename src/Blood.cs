@@ -71,8 +71,8 @@ public class Blood : MonoBehaviour
         }
         else
         {
-            gr.colorMin = blackColor[0];
-            gr.colorMax = blackColor[1];
+            gr.colorMin = redColor[0];
+            gr.colorMax = redColor[1];
         }
         main.startColor = gr;
     }

@@ -43,7 +43,7 @@ public class Bullet : MonoBehaviour
             {
                 Instantiate(sparkMetall, col.transform).transform.position = col.GetContact(0).point;
 
-                // The static list caps concurrent hit sounds at 10; DelayDestr removes this
+                // The static list caps concurrent hit sounds at 10; OnDestroy removes this
                 // bullet's entry.
                 if (sounds.Count < 10)
                 {
@@ -55,7 +55,7 @@ public class Bullet : MonoBehaviour
             {
                 if (col.gameObject.CompareTag("MEAT"))
                 {
-                    Instantiate(sparkMetall, col.transform).transform.position = col.GetContact(0).point;
+                    Instantiate(sparkStickman, col.transform).transform.position = col.GetContact(0).point;
                 } else
                 if (col.gameObject.CompareTag("GROUND"))
                 {
@@ -70,8 +70,13 @@ public class Bullet : MonoBehaviour
     IEnumerator DelayDestr(float delay = 1)
     {
         yield return new WaitForSeconds(delay);
-        sounds.Remove(sound);
         Destroy(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        // Also reached when the scene ends first, so no entry outlives its bullet.
+        sounds.Remove(sound);
     }
 
 

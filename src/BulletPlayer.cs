@@ -21,6 +21,12 @@ public class BulletPlayer : MonoBehaviour
     }
     public void Disable()
     {
+        // Fades once: disabling the script stops Update from calling this again every frame.
+        if (!enabled)
+        {
+            return;
+        }
+        enabled = false;
         // Colliders go off first so a fading bullet hits nothing.
         GetComponent<BoxCollider2D>().enabled = false;
         GetComponent<CircleCollider2D>().enabled = false;

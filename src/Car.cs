@@ -133,7 +133,7 @@ public class Car : MonoBehaviour
 
 			// Fuel drops by fuelConsumption per second of scaled time. With the defaults, 100
 			// units last 1000 seconds at timeScale 1.
-			fuelAmount -= fuelConsumption * Time.timeScale * Time.deltaTime;
+			fuelAmount -= fuelConsumption * Time.deltaTime;
 
 			for (int i = 0; i < wheelMotors.Length; i++)
 			{

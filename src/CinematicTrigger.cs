@@ -18,7 +18,8 @@ public class CinematicTrigger : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D col)
     {
         // Car colliders sit on child objects, so the Car component is looked up on the parent.
-        if (col.transform.parent && col.transform.parent.GetComponent<Car>())
+        // Only the first car part to enter starts the pan; car stays set from then on.
+        if (!car && col.transform.parent && col.transform.parent.GetComponent<Car>())
         {
             BehaviorCamera.StartTriggerGroupFollow(transform);
             car = col.transform.parent.GetComponent<Car>().transform;

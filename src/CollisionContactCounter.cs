@@ -7,7 +7,7 @@ using UnityEngine;
 public class CollisionContactCounter : MonoBehaviour
 {
     public static int value;
-    bool c;
+    int c;
     
 
 	void Start ()
@@ -23,25 +23,27 @@ public class CollisionContactCounter : MonoBehaviour
     void OnCollisionEnter2D(Collision2D col)
     {
         value++;
-        c = true;
+        c++;
 
     }
 
     void OnCollisionExit2D(Collision2D col)
     {
         value--;
-        c = false;
+        // A contact that began before this counter was added was never counted in c.
+        if (c > 0)
+        {
+            c--;
+        }
     }
 
     /// <summary>
-    /// Takes back one count if the object is disabled while still touching, since no exit event
-    /// arrives then.
+    /// Takes back the counts of the contacts still touching when the object is disabled, since no
+    /// exit events arrive then.
     /// </summary>
     void OnDisable()
     {
-        if (c)
-        {
-            value--;
-        }
+        value -= c;
+        c = 0;
     }
 }

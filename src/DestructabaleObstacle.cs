@@ -11,6 +11,7 @@ public class DestructabaleObstacle : MonoBehaviour
     private Rigidbody2D[] bodyes;
     private int countDisableParts;
     private bool soundCreated = false;
+    private bool soundCounted;
     private static int countSounds = 0;
     void Start()
     {
@@ -65,6 +66,7 @@ public class DestructabaleObstacle : MonoBehaviour
                 sound.priority = 70;
                 StartCoroutine(DecreaseCountSounds(sound.clip.length));
                 countSounds++;
+                soundCounted = true;
                 soundCreated = true;
             }
             
@@ -130,5 +132,17 @@ public class DestructabaleObstacle : MonoBehaviour
         yield return new WaitForSeconds(delay);
         // Frees a sound slot once the clip length has passed.
         countSounds--;
+        soundCounted = false;
+    }
+
+    private void OnDisable()
+    {
+        // Hiding the object or ending its scene stops the delayed decrease, so a sound still
+        // counted is released here.
+        if (soundCounted)
+        {
+            countSounds--;
+            soundCounted = false;
+        }
     }
 }

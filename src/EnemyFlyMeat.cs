@@ -33,7 +33,7 @@ public class EnemyFlyMeat : Enemy
         StartCoroutine(CheckCollliders());  
         print(countScrems + " ddfhgbjsjgsj");
         // countScrems is shared, so at most 5 screams start at once.
-        if (countScrems < 5)
+        if (SoundsManager.enabled && countScrems < 5)
         {
             scream = SoundsManager.CreateSound3D(transform, flyScreams[Random.Range(0, flyScreams.Length)], false);
             countScrems++;
@@ -50,15 +50,15 @@ public class EnemyFlyMeat : Enemy
             if (Vector2.Distance(car.position, hip.position) > 50f || Vector2.Distance(car.position, hip.position) > 98f)
             {
                 gameObject.SetActive(false);
-                // countFlyMeat is only reduced here, so an enemy destroyed some other way keeps
-                // its count.
+                // countFlyMeat is reduced here, or in OnDestroy for an enemy destroyed while still
+                // out.
                 countFlyMeat--;
                 StopAllCoroutines();
                 deactive = true;
                 if (scream)
                 {
-                    // This and the delayed decrease can both run for one scream, as
-                    // StopAllCoroutines only stops them if the delay has not passed.
+                    // The scream is only still held here if the delayed decrease has not run,
+                    // since StopAllCoroutines has just stopped it.
                     countScrems--;  
                 }
                 
@@ -160,5 +160,20 @@ public class EnemyFlyMeat : Enemy
         // Frees a scream slot once two thirds of the clip has played.
         yield return new WaitForSeconds(delay/1.5f);
         countScrems--;
+        scream = null;
+    }
+
+    private void OnDestroy()
+    {
+        // Destroyed while still out, as when the scene ends: Update and the delayed decrease no
+        // longer run, so the count and a scream slot still held are given back here.
+        if (!deactive)
+        {
+            countFlyMeat--;
+            if (!ReferenceEquals(scream, null))
+            {
+                countScrems--;
+            }
+        }
     }
 }

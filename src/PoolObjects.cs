@@ -34,6 +34,10 @@ public class PoolObjects : MonoBehaviour
     /// </summary>
     [SerializeField] int initCount = 8;
     static PoolObjects instance;
+    /// <summary>
+    /// The last return started for each object; an earlier one that is still waiting no longer applies.
+    /// </summary>
+    static Dictionary<GameObject, int> lastReturns = new Dictionary<GameObject, int>();
     bool disablooo = false;
 
 	void Start () 
@@ -41,6 +45,7 @@ public class PoolObjects : MonoBehaviour
         // The static Spawn methods use instance, so none of them works before this Start has run.
         instance = this;
         poolInstances = new List<List<GameObject>>(prefabs.Count);
+        lastReturns.Clear();
 
         for (int i = 0; i < prefabs.Count; i++)
         {
@@ -271,9 +276,11 @@ public class PoolObjects : MonoBehaviour
     /// </summary>
     static IEnumerator ReturnToPool(GameObject go, float time = 5)
     {
+        int ticket = lastReturns[go] = lastReturns.GetValueOrDefault(go) + 1;
         yield return new WaitForSeconds(time);
-        // Skips objects destroyed while they were out of the pool.
-        if (go)
+        // Skips objects destroyed while they were out of the pool, and objects handed out again
+        // since this return started.
+        if (go && lastReturns[go] == ticket)
         {
             // Parks the object under the pool at zero local position before marking it free.
             go.transform.parent = instance.transform;
@@ -284,11 +291,15 @@ public class PoolObjects : MonoBehaviour
 
     static IEnumerator ReturnToPool(GameObject go, TrackingToParent ttp, float time = 5)
     {
+        int ticket = lastReturns[go] = lastReturns.GetValueOrDefault(go) + 1;
         yield return new WaitForSeconds(time);
-        // Has no destroyed-object check, unlike the other overload.
-        go.transform.parent = instance.transform;
-        go.transform.localPosition = Vector3.zero;
-        go.SetActive(false);
+        // The same checks as the other overload.
+        if (go && lastReturns[go] == ticket)
+        {
+            go.transform.parent = instance.transform;
+            go.transform.localPosition = Vector3.zero;
+            go.SetActive(false);
+        }
         // Stops the position updates only after the object has gone back to the pool.
         updateData.Remove(ttp);
     }

@@ -15,6 +15,7 @@ public class Tower : MonoBehaviour {
     private Transform car;
     private int countDisableParts;
     private bool soundCreated;
+    private bool soundCounted;
     /// <summary>
     /// Shared by all towers: at most 15 collapse sounds play at once.
     /// </summary>
@@ -55,6 +56,7 @@ public class Tower : MonoBehaviour {
                         sound.priority = 35;
                         StartCoroutine(DecreaseCountSounds(sound.clip.length));
                         countSounds++;
+                        soundCounted = true;
                         soundCreated = true;
                     }
                 }
@@ -102,5 +104,17 @@ public class Tower : MonoBehaviour {
     {
         yield return new WaitForSeconds(delay);
         countSounds--;
+        soundCounted = false;
+    }
+
+    private void OnDisable()
+    {
+        // Hiding the object or ending its scene stops the delayed decrease, so a sound still
+        // counted is released here.
+        if (soundCounted)
+        {
+            countSounds--;
+            soundCounted = false;
+        }
     }
 }

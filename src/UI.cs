@@ -124,6 +124,11 @@ public class UI : MonoBehaviour
 
     public void RotateCar(int dir)
     {
+        // A rotation still held is stopped first, so that one release stops the torque.
+        if (rotateCoroutine != null)
+        {
+            StopCoroutine(rotateCoroutine);
+        }
         rotateCoroutine = StartCoroutine(Rotate(dir));
     }
 

@@ -54,6 +54,9 @@ public class CinemachineTests
         Assert.Equal((0f, 0f, 0f, 0f), (ahead.x, ahead.y, none.x, none.y));
         Assert.Equal((0f, 90f), (MathF.Round(right.x, 3), MathF.Round(right.y, 3)));
         Near(Vector3.right, qA.ApplyCameraRotation(right, Vector3.up) * Vector3.forward);
+        // Looking straight up, a target ahead on the level is a pitch down with no turn.
+        Vector2 level = Quaternion.Euler(-90, 0, 0).GetCameraRotationToTarget(Vector3.forward, Vector3.up);
+        Assert.Equal((90f, 0f), (MathF.Round(level.x, 3), MathF.Round(level.y, 3)));
         Assert.Empty(Host.Errors);
     }
 

@@ -170,6 +170,9 @@ public class ContactTests
         Host.Frame(5);
         Assert.True(trigger.transform.position.x < x);
         Assert.Equal(18, groupCam.Priority);
+        // A car part entering again during the pan starts nothing more.
+        trigger.SendMessage("OnTriggerEnter2D", car.transform.Find("Body").GetComponent<Collider2D>());
+        Assert.Equal((10f, 10f), (group.m_Targets[0].radius, group.m_Targets[1].radius));
 
         Put(car, trigger.transform.position.x - 0.8f);
         Host.Frame();

@@ -158,7 +158,7 @@ public class EnemyTests
         Host.Frame(6);
         Assert.Single(armor.GetComponentsInChildren<ParticleSystem>().Where(p => p.name == "Spark Metal(Clone)"));
         Assert.Single(Sounds(bullets[0], "Metal Kick"));
-        Assert.Single(hip.GetComponentsInChildren<ParticleSystem>().Where(p => p.name == "Spark Metal(Clone)"));
+        Assert.Single(hip.GetComponentsInChildren<ParticleSystem>().Where(p => p.name == "Spark Stickman(Clone)"));
         Assert.Empty(Sounds(bullets[3], "Metal Kick"));
         Assert.Single(Object.FindObjectsOfType<ParticleSystem>().Where(p => p.name == "Spark Ground(Clone)" && p.transform.parent == null && Mathf.Abs(p.transform.position.y) < 0.5f));
         Assert.All(bullets.Take(2), b => Assert.False(b.GetComponent<Rigidbody2D>().simulated || b.GetComponent<SpriteRenderer>().enabled || b.GetComponent<Collider2D>().enabled));
@@ -304,6 +304,38 @@ public class EnemyTests
         Assert.All(bursts.Skip(1).Zip(bursts, (b, a) => b - a), d => Assert.True(d > 0.29f));
         Assert.False(hit.GetComponent<Animator>());
         Assert.All(flies, f => Assert.False(f.gameObject.activeSelf));
+        // One more, turned off after its scream slot came back but while the scream still sounds: the slot is given back once.
+        var late = Object.Instantiate(flies.Last().gameObject).GetComponent<EnemyFlyMeat>();
+        late.gameObject.SetActive(true);
+        body.velocity = Vector2.zero;
+        for (int i = 0; i < 25; i++)
+        {
+            car.transform.position = late.hip.position;
+            Host.Frame();
+        }
+        Assert.Single(Sounds(late, "Hit"));
+        car.transform.position += new Vector3(100, 0);
+        Host.Frame();
+        Assert.False(late.gameObject.activeSelf);
+        int Screams() => (int)typeof(EnemyFlyMeat).GetField("countScrems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.Equal(0, Screams());
+
+        // Two more out at the car as the map reloads (time stopped, so they stay), the second started with sound off:
+        // their counts and the first one's scream slot are given back.
+        EnemyFlyMeat.countFlyMeat = 2;
+        Time.timeScale = 0;
+        foreach (var sound in new[] { true, false })
+        {
+            SoundsManager.enabled = sound;
+            Object.Instantiate(flies.Last().gameObject, car.transform.position, Quaternion.identity).SetActive(true);
+            Host.Frame();
+        }
+        SoundsManager.enabled = true;
+        Assert.Equal(1, Screams());
+        Scenes.Load("Map_1");
+        Host.Frame();
+        Time.timeScale = 1;
+        Assert.Equal((0, 0), (EnemyFlyMeat.countFlyMeat, Screams()));
         Assert.Empty(Host.Errors);
     }
 }

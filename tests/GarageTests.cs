@@ -37,7 +37,7 @@ public class GarageTests
         Assert.Null(GameObject.Find("Car_2 Preview(Clone)"));
         Assert.Single(car.GetComponentsInChildren<AudioSource>(), s => s.clip.name == "Start 1");
         Assert.All(car.GetComponentsInChildren<Rigidbody2D>(), b => Assert.True(b.simulated));
-        Assert.Equal("Blood Red", Icon("Btn Blood").name);
+        Assert.Equal("Blood Black", Icon("Btn Blood").name);
         Assert.False(Ui("Btn Sound/Cross Out").GetComponent<Image>().enabled);
 
         Scenes.Load("Garage");
@@ -183,9 +183,9 @@ public class GarageTests
     public void SettingsButtonsAndKeys()
     {
         Start(() => PlayerPrefs.SetInt("colorBlood", 1));
-        Assert.Equal("Blood Black", Icon("Btn Blood").name);
+        Assert.Equal("Blood Red", Icon("Btn Blood").name);
         Click("Btn Blood");
-        Assert.Equal((0, "Blood Red"), (PlayerPrefs.GetInt("colorBlood"), Icon("Btn Blood").name));
+        Assert.Equal((0, "Blood Black"), (PlayerPrefs.GetInt("colorBlood"), Icon("Btn Blood").name));
 
         var cross = Ui("Btn Sound/Cross Out").GetComponent<Image>();
         var sources = Object.FindObjectsOfType<AudioSource>();

@@ -229,6 +229,16 @@ public class LevelTests
         Buttons.Press("Btn Rotate Right", "up");
         Host.Frame(10);
         Assert.InRange(body.angularVelocity, -cap / 10 - 0.2f, 0);
+
+        // Both pressed, then both let go: no torque is left on.
+        Click("Btn Rotate Left", "down");
+        Click("Btn Rotate Right", "down");
+        Buttons.Press("Btn Rotate Left", "up");
+        Buttons.Press("Btn Rotate Right", "up");
+        Host.Frame();
+        body.angularVelocity = 0;
+        Host.Frame(10);
+        Assert.Equal(0, body.angularVelocity);
         Assert.Empty(Host.Errors);
     }
 

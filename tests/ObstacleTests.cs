@@ -41,6 +41,12 @@ public class ObstacleTests
         foreach (var p in parts) p.transform.position -= new Vector3(0, 5);
         Host.Frame(2);
         Assert.Equal(start, CollisionContactCounter.value);
+        // A block touched and left again: the part, still on the ground, is counted off once when switched off.
+        var block = Build.Obj("Block", null, parts[0].transform.position, typeof(BoxCollider2D));
+        Host.Frame(2);
+        Assert.Equal(start + 1, CollisionContactCounter.value);
+        block.transform.position += new Vector3(0, 20);
+        Host.Frame(2);
         parts[0].SetActive(false);
         Host.Frame(2);
         Assert.Equal(start - 1, CollisionContactCounter.value);
@@ -60,14 +66,17 @@ public class ObstacleTests
         var bloods = Object.FindObjectOfType<Enemy>().bloods;
         var a = PoolObjects.Spawn(bloods[0], new Vector3(5, 2), 1);
         var b = PoolObjects.Spawn(bloods[0], new Vector3(6, 2), 1);
+        // Red chosen: a copy made from now on keeps the prefab's own red, the earlier ones a dark grey.
+        Blood.currentColor = 1;
         var c = PoolObjects.Spawn(bloods[0], new Vector3(7, 2), 1);
         Assert.All(new[] { a, b }, g => Assert.True(g.activeSelf && g.transform.parent == pool && copies.Contains(g)));
         Assert.False(copies.Contains(c));
         Assert.Equal(new Vector3(7, 2), c.transform.position);
         Assert.Equal(3, Blood.countParticleSys);
-        var color = c.GetComponent<ParticleSystem>().main.startColor.colorMax;
+        var color = a.GetComponent<ParticleSystem>().main.startColor.colorMax;
         Assert.InRange(color.r, 0.1f, 0.28f);
         Assert.Equal((color.r, color.r, 1f), (color.g, color.b, color.a));
+        Assert.Equal(new Color(0.8f, 0, 0), c.GetComponent<ParticleSystem>().main.startColor.colorMax);
 
         PoolObjects.Spawn(bloods[1], car.transform, new Vector3(3, 4), 30, 1);
         var d = car.transform.Find("Blood 2(Clone)");
@@ -79,10 +88,13 @@ public class ObstacleTests
         Assert.False(a.activeSelf);
         Assert.Equal((pool, Vector3.zero), (a.transform.parent, a.transform.localPosition));
         Assert.Equal(3, Blood.countParticleSys);
+        // Handed out again for 2 s: its first spawn's timer, still running, no longer takes it back.
+        Assert.Same(a, PoolObjects.Spawn(bloods[0], new Vector3(5, 2), 2));
         Host.Frame(60);
         Assert.All(new[] { b, c, d.gameObject }, g => Assert.False(g.activeSelf));
+        Assert.True(a.activeSelf);
         Assert.Equal(pool, d.parent);
-        Assert.Equal(0, Blood.countParticleSys);
+        Assert.Equal(1, Blood.countParticleSys);
 
         var list = b.GetComponent<PoolableHelper>().poolWithThisObject;
         Assert.Contains(c, list);
@@ -133,10 +145,22 @@ public class ObstacleTests
         return all;
     }
 
+    /// <summary>A crowd hit by the car at (x, y), then the map reloaded while their sounds play, so that the reloaded ones sound as many.</summary>
+    static void ReloadWhileSounding(string name, float x, float y)
+    {
+        Crowd(name);
+        Put(car.gameObject, x, y);
+        Host.Frame(2);
+        Scenes.Load("Map_1");
+        Host.Frame();
+        car = Object.FindObjectOfType<Car>();
+    }
+
     [Fact]
     public void DestructibleObstacleBreaksOnTheCarAndSwitchesOffFarPieces()
     {
         Start();
+        ReloadWhileSounding("Destructable Obstacle", 119, 1.5f);
         var obstacles = Crowd("Destructable Obstacle");
         var original = obstacles[0];
         Assert.Contains(original.transform.eulerAngles.z, new[] { 0f, 90f, 180f, 270f });
@@ -180,6 +204,7 @@ public class ObstacleTests
     public void TowerCollapsesOnTheCarAndSwitchesOffPiecesLeftBehind()
     {
         Start();
+        ReloadWhileSounding("Tower", 138, 1);
         var towers = Crowd("Tower");
         var tower = towers[0];
         Assert.All(towers.SelectMany(Pieces), p => Assert.False(p.simulated));

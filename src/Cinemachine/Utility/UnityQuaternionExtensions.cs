@@ -90,7 +90,7 @@ namespace Cinemachine.Utility
                 // the heading reference.
                 if (refDir.AlmostZero())
                 {
-                    if (Vector3.Dot(refDir, up) > 0)
+                    if (Vector3.Dot(Vector3.forward, up) > 0)
                         refDir = Vector3.down.ProjectOntoPlane(up);
                     else
                         refDir = Vector3.up.ProjectOntoPlane(up);
